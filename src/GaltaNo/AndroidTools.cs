@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace GaltaNo
+{
+    public static class AndroidTools
+    {
+        public static void MinimazeApp()
+        {
+            var activity = new AndroidJavaClass("com.unity3d.player.UnityPlayer").GetStatic<AndroidJavaObject>("currentActivity");
+            activity.Call<bool>("moveTaskToBack", true);
+        }
+    }
+}

@@ -1,0 +1,123 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Offers a background the player has neither used nor been shown, at most once per 120 minutes;
+/// after "later" it never appears again.
+/// </summary>
+public class UINewTheme : MonoBehaviour
+{
+    private const string KEY_TIME = "UINewTheme.time";
+    private const string KEY_SHOWN = "UINewTheme.shown";
+    private const float WAIT_MINUTES = 120;
+
+    [SerializeField] private Image imagePreview;
+    [SerializeField] private Button buttonLater;
+    [SerializeField] private Button buttonPreview;
+    [SerializeField] private UIPreview uiPreview;
+
+    [SerializeField] private SkinBackground[] skins;
+
+    private IPresenter presenter;
+    private SkinBackground skin;
+
+    private void Show()
+    {
+        if (DataStorage.HasKey(KEY_SHOWN))
+        {
+            return;
+        }
+
+        var rnd = new System.Random();
+        var arr = new List<SkinBackground>(skins);
+        // Shuffles by a random comparer, giving an order that is uneven and not guaranteed
+        // consistent, so the offered skin varies between calls.
+        arr.Sort((x, y) =>
+        {
+            return rnd.Next(-1, 1);
+        });
+
+        skin = arr.Find(item =>
+        {
+            return !item.wasUsed && !item.wasPresented;
+        });
+
+        if (skin == null)
+        {
+            return;
+        }
+
+        // The stored time uses the default format for both writing and reading, so parsing depends
+        // on the culture staying the same.
+        if (DataStorage.HasKey(KEY_TIME))
+        {
+            var str = DataStorage.GetString(KEY_TIME, string.Empty);
+            if ((DateTime.UtcNow - DateTime.Parse(str)).TotalMinutes < WAIT_MINUTES)
+            {
+                return;
+            }
+        }
+        // The time is saved when the offer appears, so the 120-minute wait counts from the last
+        // offer and not from a dismissal.
+        DataStorage.SetString(KEY_TIME, DateTime.UtcNow.ToString());
+        DataStorage.Save();
+        imagePreview.overrideSprite = skin.sprite;
+        // Marking the skin keeps the same background from being offered twice.
+        skin.wasPresented = true;
+        gameObject.SetActive(true);
+        (presenter = presenter ?? GetComponent<IPresenter>()).Show();
+    }
+
+    private void Hide()
+    {
+        (presenter = presenter ?? GetComponent<IPresenter>()).Hide(() =>
+        {
+            gameObject.SetActive(false);
+            DataStorage.SetInt(KEY_SHOWN, 1);
+            DataStorage.Save();
+            RegisterForNotifications();
+        });
+    }
+
+    private void OnCLickPreview()
+    {
+        uiPreview.Show(skin, ProfileStorage.skinBack, ProfileStorage.skinFace, () => {
+            // Applying from the preview only deactivates this panel and does not set KEY_SHOWN, so
+            // a later offer is still possible.
+            gameObject.SetActive(false);
+        }, RegisterForNotifications);
+    }
+
+    private void RegisterForNotifications()
+    {
+    }
+
+    private void OnApplicationStarted()
+    {
+        // Requires at least 1800 in timeInApp and a non-zero sessionId before offering on startup.
+        if (GaltaNo.ApplicationValues.timeInApp < 1800)
+        {
+            return;
+        }
+        if (GaltaNo.ApplicationValues.sessionId != 0)
+        {
+            Show();
+        }
+    }
+
+    private void OnGameWinned(GameplayValues values)
+    {
+        Show();
+    }
+
+    private void Awake()
+    {
+        buttonLater.onClick.AddListener(Hide);
+        buttonPreview.onClick.AddListener(OnCLickPreview);
+        ApplicationRoot.instance.eventApplicationStarted += OnApplicationStarted;
+        ApplicationRoot.instance.eventGameWin += OnGameWinned;
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,36 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Rules panel closed by its done button.
+/// </summary>
+public class UIRules : MonoBehaviour
+{
+
+    [SerializeField] private Button buttonDone;
+
+    private IPresenter presenter;
+
+    public void Show()
+    {
+        // Awake is called here in case Show runs before the object was ever active; each such call
+        // adds one more Hide listener to the button.
+        Awake();
+        gameObject.SetActive(true);
+        presenter.Show();
+    }
+
+    public void Hide()
+    {
+        presenter.Hide(() =>
+        {
+            gameObject.SetActive(false);
+        });
+    }
+
+    private void Awake()
+    {
+        presenter = GetComponent<IPresenter>();
+        buttonDone.onClick.AddListener(Hide);
+    }
+}
