@@ -125,7 +125,7 @@ public class ApplicationRoot : SingletonMonoBehaviour<ApplicationRoot>
 				["skinCardBack"] = ProfileStorage.skinBack.name,
 				["skinBackground"] = ProfileStorage.skinBackground.name,
 				["scoreType"] = ((scoringType & ScoringFlags.IsVegas) == ScoringFlags.IsVegas ? "Vegas" : "Classic") +
-				                ((scoringType & ScoringFlags.IsCumulative) > 0 ? "Cumulative" : string.Empty),
+				                ((scoringType & ScoringFlags.IsVegasCumulative) > 0 ? "Cumulative" : string.Empty),
 				["sounds"] = SoundManager.volumeSounds > 0 ? "on" : "off",
 				["draw3"] = GameplayManager.cardsToDraw == 3 ? "on" : "off"
 			}, EnumPriority.High);
@@ -279,6 +279,7 @@ public class ApplicationRoot : SingletonMonoBehaviour<ApplicationRoot>
 	/// </summary>
 	private IEnumerator Start()
 	{
+		eventApplicationStarted.InvokeSafe();
 		Dispatcher.SendSignal("GAMEPLAY_OPENED");
 		UIMenuPlay.onShow += () =>
 		{

@@ -1,3 +1,4 @@
+using System;
 using UnityEngine;
 using DG.Tweening;
 using Assets.Scripts;
@@ -15,6 +16,8 @@ public class HorizontalPileLayout : MonoBehaviour, ILayout
     private LayoutType layoutType;
 
     [SerializeField] private float cardsSpace = 40f;
+
+    private Tweener shiftTween;
 
     public void Refresh()
     {
@@ -66,5 +69,46 @@ public class HorizontalPileLayout : MonoBehaviour, ILayout
     public void Add(Card card)
     {
         Refresh();
+    }
+
+    /// <summary>
+    /// Slides the fanned cards one slot left to make room for a card about to land on top, or one
+    /// slot right, back to the Refresh slots, after the top card has left. Cards past the fan stay
+    /// on the last slot. onComplete runs once when the slide ends, also when nothing moves.
+    /// </summary>
+    public void Shift(bool toTheLeft, Action onComplete)
+    {
+        // A slide still running is finished first, so the new one starts from its end positions.
+        shiftTween.Complete(true);
+
+        int maxCards = layoutType == LayoutType.DrawOne ? 1 : 3;
+        float space = layoutType == LayoutType.DrawOne ? 0 : cardsSpace;
+        int count = transform.childCount;
+        var cards = new RectTransform[count];
+        var from = new float[count];
+        var to = new float[count];
+        // Index 0 is the topmost card, as in Refresh.
+        for (int index = 0; index < count; ++index)
+        {
+            cards[index] = (RectTransform)transform.GetChild(count - 1 - index);
+            from[index] = cards[index].anchoredPosition.x;
+            to[index] = -space * Mathf.Min(index + (toTheLeft ? 1 : 0), maxCards - 1);
+        }
+
+        float progress = 0;
+        shiftTween = DOTween.To(() => progress, value =>
+        {
+            progress = value;
+            for (int index = 0; index < count; ++index)
+            {
+                // A card taken off the waste meanwhile is left alone.
+                if (cards[index].parent == transform)
+                    cards[index].anchoredPosition = new Vector2(from[index] + (to[index] - from[index]) * value, 0);
+            }
+        }, 1f, CARD_SHIFT_TIME).OnComplete(() =>
+        {
+            shiftTween = null;
+            onComplete.InvokeSafe();
+        });
     }
 }

@@ -7,6 +7,6 @@ using System;
 public interface IPresenter
 {
 	bool inProgress { get; }
-	void Show(Action onShown);
+	void Show(Action onShown = null);
 	void Hide(Action onHidden);
 }

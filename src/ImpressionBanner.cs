@@ -92,13 +92,13 @@ public class ImpressionBanner : GaltaNo.Ads.IImpression {
         current.Show(
           adUnitKey,
           onShow: onShow,
-          onDisplay: onShown,
-          onClose: () =>
+          onShown: onShown,
+          onCompleted: () =>
           {
             onCompleted.InvokeSafe();
             Clean();
           },
-          onRefresh: UpdateBanners,
+          onFailed: UpdateBanners,
           analyticsParams: analyticsParams
         );
         return this;

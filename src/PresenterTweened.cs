@@ -1,3 +1,4 @@
+using System;
 using DG.Tweening;
 using UnityEngine;
 
@@ -26,4 +27,19 @@ public abstract class PresenterTweened : PresenterBehaviour
 
       Tween m_Tween;
       #endregion
+
+      /// <summary>
+      /// A running show or hide is killed first, and its callback is dropped.
+      /// </summary>
+      public override void Show(Action onShown)
+      {
+            m_Tween.Kill();
+            m_Tween = GetTweenShow().SetDelay(m_DelayShow).SetEase(m_CurveShow).OnComplete(() => onShown.InvokeSafe());
+      }
+
+      public override void Hide(Action onHidden)
+      {
+            m_Tween.Kill();
+            m_Tween = GetTweenHide().SetDelay(m_DelayHide).SetEase(m_CurveHide).OnComplete(() => onHidden.InvokeSafe());
+      }
 }

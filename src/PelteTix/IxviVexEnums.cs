@@ -11,20 +11,6 @@ namespace PelteTix
         Skyscraper = 6
     }
 
-    public enum IxviVexGDPRConsentState
-    {
-        Unknown = 0,
-        Denied = 1,
-        Accepted = 2
-    }
-
-    public enum IxviVexGDPRRequired
-    {
-        Unknown = 0,
-        No = 1,
-        Yes = 2
-    }
-
     /// <summary>
     /// Higher values are more verbose, from OFF at 0 up to DEBUG at 5, so levels compare
     /// numerically.

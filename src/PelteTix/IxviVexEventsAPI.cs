@@ -31,7 +31,7 @@ namespace PelteTix
         void IxviVexViewDidExpand(string ixviVexId);
         void IxviVexViewDidCollapse(string ixviVexId);
         /// <summary>
-        /// GDPR states arrive as strings here, not as the IxviVexEnums types, so they must be
+        /// GDPR states arrive as strings here, not as the GDPR enum types, so they must be
         /// converted before comparing.
         /// </summary>
         void IxviVexGDPRConsentRequired(string gdprRequired);

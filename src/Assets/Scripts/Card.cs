@@ -71,7 +71,7 @@ namespace Assets.Scripts
 		/// Opening an open card does nothing. Only opens made by the user are reported to the
 		/// gameplay manager, which needs SetPile to have run first.
 		/// </summary>
-		public void Open(bool openedByUser)
+		public void Open(bool openedByUser = true)
 		{
 			if (opened)
 			{

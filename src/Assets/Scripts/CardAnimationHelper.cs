@@ -184,8 +184,7 @@ namespace Assets.Scripts
         }
 
         /// <summary>
-        /// Only turns the card edge-on and then calls back. The lock taken here is never released
-        /// in this method, so the callback's code is left to deal with input.
+        /// Turns the card edge-on and back, then releases the lock taken here and calls back.
         /// </summary>
         public static void AnimateCardClose(Card card, Action callback)
         {
@@ -193,7 +192,11 @@ namespace Assets.Scripts
             LockInput(randomKey);
             card.transform.DOLocalRotate(new Vector3(0, 90, 0), DECK_SHIFT_DELAY).OnComplete(() =>
             {
-                callback.InvokeSafe();
+                card.transform.DOLocalRotate(Vector3.zero, DECK_SHIFT_DELAY).OnComplete(() =>
+                {
+                    UnlockInput(randomKey);
+                    callback.InvokeSafe();
+                });
             });
         }
 

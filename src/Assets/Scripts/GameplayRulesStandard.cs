@@ -180,7 +180,7 @@ namespace Assets.Scripts
             } else {
 				Dispatcher.SendSignal ("BOOST_REQUEST");
 
-				if (EngagementConversionHelper.instance.category == EngagementConversionHelper.Category.WINNING)
+				if (EngagementConversionHelper.instance.category == EngagementConversionHelper.Category.Boost)
 				{
 					string deck = DealsContainer.GetDeal(isWinningDeal);
 
@@ -192,9 +192,9 @@ namespace Assets.Scripts
 					}
 				}
 
-				// This is reached when no WINNING-category deal was found, or when the category is
-				// not WINNING at all.
-				if (isWinningDeal || EngagementConversionHelper.instance.category != EngagementConversionHelper.Category.WINNING)
+				// This is reached when no Boost-category deal was found, or when the category is
+				// not Boost at all.
+				if (isWinningDeal || EngagementConversionHelper.instance.category != EngagementConversionHelper.Category.Boost)
 				{
 					string deck = DealsContainer.GetWinningDeal();
 

@@ -158,9 +158,9 @@ namespace Assets.Scripts
 
         public void GameStart(PileDeck pileDeck, bool isWinningDeal)
 		{
-			// The WINNING category always gets a random shuffle here, the reverse of classic mode.
+			// The Boost category always gets a random shuffle here, the reverse of classic mode.
 			// If no stored deal is found, the deck is left as it is.
-			if (EngagementConversionHelper.instance.category == EngagementConversionHelper.Category.WINNING)
+			if (EngagementConversionHelper.instance.category == EngagementConversionHelper.Category.Boost)
 			{
 				pileDeck.Shuffle();
 			}

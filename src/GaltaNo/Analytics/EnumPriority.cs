@@ -5,6 +5,7 @@ namespace GaltaNo.Analytics
     /// </summary>
     public enum EnumPriority
     {
+        None = -1,
         /// <summary>
         /// Members are declared in order of rising priority, so their underlying values run Low 0
         /// to High 2.
