@@ -77,6 +77,7 @@ namespace Assets.Scripts
 
         public static void Clear()
         {
+            saveAction = null;
             DataStorage.SetString(KEY_DECKCODE, string.Empty);
             DataStorage.SetString(KEY_UNDO_STATE, string.Empty);
             DataStorage.Save();
