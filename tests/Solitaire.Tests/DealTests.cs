@@ -1,0 +1,89 @@
+using System;
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace Solitaire.Tests
+{
+    /// <summary>DealsContainer: winning lists, boost lists and the difficulty schedule (in-process).</summary>
+    [Collection("InProcess")]
+    public class DealTests
+    {
+        private static string[] Lines(string name)
+        {
+            return File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Resources", name + ".txt")).Where(l => l != "").ToArray();
+        }
+
+        private static void Category(string signal)
+        {
+            DataStorage.SetInt("Engagement.GamesWon", signal == null ? 1 : 0);
+            if (signal != null) Dispatcher.SendSignal(signal);
+            Assert.NotNull(EngagementConversionHelper.instance);
+        }
+
+        [Fact]
+        public void WinningDealsServeBundledThenDownloadedAndWaitWhenUsedUp()
+        {
+            Category(null);
+            DataStorage.SetInt("GameplayManager.cardsToDraw", 1);
+            DataStorage.SetInt("DealsContainer.dealIndex", 8);
+            Assert.Equal(Lines("winningDeals")[9], DealsContainer.GetWinningDeal());
+            DealsContainer.Update("dl0\ndl1\n");
+            Assert.Equal("dl0", DealsContainer.GetWinningDeal());
+            Assert.Equal("dl1", DealsContainer.GetWinningDeal());
+            Assert.Equal("", DealsContainer.GetWinningDeal());
+            Assert.Equal(11, DataStorage.GetInt("DealsContainer.dealIndex"));
+            DealsContainer.Update("dl0\ndl1\ndl2");
+            Assert.Equal("dl2", DealsContainer.GetWinningDeal());
+
+            DataStorage.SetInt("GameplayManager.cardsToDraw", 3);
+            DataStorage.DeleteKey("DealsContainer.dealIndex3draw");
+            Assert.Equal(Lines("winningDeals3Draw")[0], DealsContainer.GetWinningDeal());
+        }
+
+        [Fact]
+        public void BoostedPlayersGetTheirOwnListWithoutAdvancingTheIndex()
+        {
+            DataStorage.SetInt("GameplayManager.cardsToDraw", 1);
+            DataStorage.SetInt("DealsContainer.dealIndex", 3);
+            Category("BOOST_ACTION");
+            Assert.Contains(DealsContainer.GetWinningDeal(), Lines("boostDeals"));
+            Category("ANTIBOOST_ACTION");
+            Assert.Contains(DealsContainer.GetWinningDeal(), Lines("antiboostDeals"));
+            Assert.Equal(3, DataStorage.GetInt("DealsContainer.dealIndex"));
+            Category(null);
+        }
+
+        [Fact]
+        public void ScheduleWalksTheDifficultyPoolsWrapsAndFollowsTheBalanceSheet()
+        {
+            DataStorage.SetInt("GameplayManager.cardsToDraw", 1);
+            string[] deals = new string[28];
+            int[] next = new int[28];
+            for (int i = 0; i < 28; i++)
+            {
+                deals[i] = DealsContainer.GetDeal(false);
+                next[i] = DataStorage.GetInt("DealsContainer.dealRandomItemIndex");
+            }
+            Assert.Equal(Enumerable.Range(1, 27).Append(22), next);
+            Assert.Contains(deals[0], Lines("d1ef"));
+            Assert.Contains(deals[1], Lines("d1es"));
+            Assert.Contains(deals[3], Lines("d1ms"));
+            Assert.Contains(deals[27], Lines("d1ds"));
+            Assert.Equal("", deals[25]);  // a pool serves four deals, the schedule moves on
+
+            DataStorage.SetInt("GameplayManager.cardsToDraw", 3);
+            Assert.Contains(DealsContainer.GetDeal(true), Lines("d3es"));
+            Assert.Contains(DealsContainer.GetDeal(true), Lines("d3ef"));
+
+            // A loaded BALANCE_RANDOM sheet replaces the schedule: rows of classification and next index.
+            string sheet = Path.Combine(Environment.GetEnvironmentVariable("UNITY_CACHE_PATH"), "balance.json");
+            File.WriteAllText(sheet, "{\"valueRanges\":[{\"values\":[" + string.Join(",", Enumerable.Repeat("[\"ms\",\"5\"]", 30)) + "]}]}");
+            GoogleSheetsLoader.Load(new Uri(sheet) + "?ranges=BALANCE_RANDOM!A1:B1000");
+            UnityEngine.EngineHost.Run(0.1f);
+            DataStorage.SetInt("GameplayManager.cardsToDraw", 1);
+            Assert.Contains(DealsContainer.GetDeal(false), Lines("d1ms"));
+            Assert.Equal(5, DataStorage.GetInt("DealsContainer.dealRandomItemIndex"));
+        }
+    }
+}
