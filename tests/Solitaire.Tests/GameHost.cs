@@ -54,6 +54,15 @@ namespace Solitaire.Tests
             return output.Result + error.Result;
         }
 
+        /// <summary>Run, where every command must reach the game (no host complaint) and nothing may throw.</summary>
+        public string Play(params string[] commands)
+        {
+            string output = Run(commands);
+            Assert.DoesNotContain("[host] ", output);
+            Assert.DoesNotContain("[exception] ", output);
+            return output;
+        }
+
         public void Dispose()
         {
             try { Directory.Delete(cache, true); } catch (IOException) { }

@@ -22,15 +22,6 @@ namespace Solitaire.Tests
             return game;
         }
 
-        // Runs the commands; every command must reach the game (no host complaint) and nothing may throw.
-        private static string Play(GameHost game, params string[] commands)
-        {
-            string output = game.Run(commands);
-            Assert.DoesNotContain("[host] ", output);
-            Assert.DoesNotContain("[exception] ", output);
-            return output;
-        }
-
         private static IEnumerable<string> Expand(string token)
         {
             Match run = Regex.Match(token, @"^(\d)_(\d+)-(\d+)$");
@@ -92,13 +83,13 @@ namespace Solitaire.Tests
         public void J1_StartDealsTheTutorialDealOrResumesTheSavedGame()
         {
             using var game = Game();
-            string first = Play(game, "wait 2", "show PileTable7", "show PileTable1", "click PileDeck");
+            string first = game.Play("wait 2", "show PileTable7", "show PileTable1", "click PileDeck");
             Assert.Equal(TutorialTable7, Pile(first, "PileTable7"));
             Assert.Equal("Club_Four", Pile(first, "PileTable1"));
             Assert.Contains("[unity-analytics] GameStart {\"gameID\":1,", first);
 
             // The next start loads the saved game (the card drawn stays drawn) and deals nothing.
-            string second = Play(game, "wait 3", "show PileWaste", "show PileTable7", "show Hud");
+            string second = game.Play("wait 3", "show PileWaste", "show PileTable7", "show Hud");
             Assert.DoesNotContain("[audio] GameStart", second);
             Assert.Equal("Heart_Five", Pile(second, "PileWaste"));
             Assert.Equal(TutorialTable7, Pile(second, "PileTable7"));
@@ -109,7 +100,7 @@ namespace Solitaire.Tests
         public void J2_RandomDealsANewGame()
         {
             using var game = Game();
-            string output = Play(game, "wait 2", "click ButtonPlay", "show MenuPlay", "click ButtonRandom", "wait 2",
+            string output = game.Play("wait 2", "click ButtonPlay", "show MenuPlay", "click ButtonRandom", "wait 2",
                 "show PileTable1", "show PileTable7");
             // Offline the Play menu offers no winnable deal (J3).
             Assert.Contains("ButtonRandom", output);
@@ -130,12 +121,12 @@ namespace Solitaire.Tests
             using var game = new GameHost();
             game.environment["UNITY_URL_MAP"] = web.urlMap;
             game.Seed(new Dictionary<string, int> { ["PlayerProfile.ScoringType"] = 3 }); // Vegas
-            string vegas = Play(game, "wait 2", "click ButtonPlay", "show MenuPlay");
+            string vegas = game.Play("wait 2", "click ButtonPlay", "show MenuPlay");
             Assert.Contains("ButtonRandom", vegas);
             Assert.DoesNotContain("ButtonWinning", vegas);
 
             game.Seed(new Dictionary<string, int>());
-            string output = Play(game, "wait 2", "click ButtonPlay", "click ButtonWinning", "wait 2", "show PileTable1", "show PileTable7");
+            string output = game.Play("wait 2", "click ButtonPlay", "click ButtonWinning", "wait 2", "show PileTable1", "show PileTable7");
             Assert.Matches("GameStart \\{\"gameID\":2,[^\n]*\"shuffleType\":\"Winning\"", output);
             // winningDeals.txt line 1 ends "…;0_5;3_7;2_10;": the Ten of Spades is dealt first.
             Assert.Equal("Spade_Ten", Pile(output, "PileTable1"));
@@ -146,7 +137,7 @@ namespace Solitaire.Tests
         public void J4_RestartDealsTheSameCardsAgain()
         {
             using var game = Game();
-            string output = Play(game, "wait 2", "click PileDeck", "click Club_Ace", "show PileSuit1",
+            string output = game.Play("wait 2", "click PileDeck", "click Club_Ace", "show PileSuit1",
                 "click ButtonPlay", "click ButtonRestart", "wait 2",
                 "show PileTable2", "show PileSuit1", "show PileWaste", "show PileTable7", "show Hud");
             Assert.Equal("Club_Ace", Pile(output, "PileSuit1"));
@@ -165,7 +156,7 @@ namespace Solitaire.Tests
             string[] table = { "* 2_13+" };
             // Draw one: every pass costs 100.
             SeedGame(game, table, waste: "1_5+ 3_7+", deck: "1_8", ints: new Dictionary<string, int> { ["GameplayState.KEY_SCORE"] = 150 });
-            string one = Play(game, "click PileDeck", "show PileWaste", "click PileDeck", "show PileWaste", "show Hud",
+            string one = game.Play("click PileDeck", "show PileWaste", "click PileDeck", "show PileWaste", "show Hud",
                 "click PileDeck", "show PileWaste");
             Assert.Equal("Club_Seven Heart_Eight", Pile(one, "PileWaste"));
             Assert.Equal("", Pile(one, "PileWaste", 1));
@@ -177,7 +168,7 @@ namespace Solitaire.Tests
             {
                 ["GameplayState.KEY_SCORE"] = 150, ["GameplayState.KEY_DECKPASSES"] = 2, ["GameplayManager.cardsToDraw"] = 3
             });
-            string three = Play(game, "click PileDeck", "show PileWaste", "click PileDeck", "show PileWaste", "show Hud");
+            string three = game.Play("click PileDeck", "show PileWaste", "click PileDeck", "show PileWaste", "show Hud");
             Assert.Equal("Club_Seven Spade_Ten Diamond_Nine Heart_Eight", Pile(three, "PileWaste"));
             Assert.Equal("", Pile(three, "PileWaste", 1));
             Assert.Contains("TextScore \"Score: 130\"", three);
@@ -187,7 +178,7 @@ namespace Solitaire.Tests
         public void J6_DragToAFoundationAndAColumnAndAnIllegalDropGoesBack()
         {
             using var game = Game();
-            string output = Play(game, "wait 2", "drag Club_Ace PileSuit1", "drag Diamond_Ten PileTable1",
+            string output = game.Play("wait 2", "drag Club_Ace PileSuit1", "drag Diamond_Ten PileTable1",
                 "drag Club_Two PileSuit1", "drag Diamond_Jack PileTable4",
                 "show PileSuit1", "show PileTable1", "show PileTable2", "show PileTable4", "show PileTable5", "show PileTable7", "show Hud");
             Assert.Equal("Club_Ace Club_Two", Pile(output, "PileSuit1"));
@@ -208,7 +199,7 @@ namespace Solitaire.Tests
             using var game = new GameHost();
             game.environment["UNITY_OFFLINE"] = "1";
             SeedGame(game, new[] { "* 3_1+", "2_13", "1_9+", "3_8+" }, deck: "");
-            string output = Play(game, "click Heart_Nine", "show PileTable3", "click Club_Eight", "click Club_Ace",
+            string output = game.Play("click Heart_Nine", "show PileTable3", "click Club_Eight", "click Club_Ace",
                 "click Spade_King", "show PileTable1", "show PileTable2", "show PileTable3", "show PileTable4", "show PileSuit1", "show Hud");
             Assert.Equal("Heart_Nine", Pile(output, "PileTable3"));
             Assert.Contains("[audio] CardDropped", output);
@@ -226,7 +217,7 @@ namespace Solitaire.Tests
         public void J8_UndoPutsTheCardsBackClosesTheTurnedCardAndCosts2()
         {
             using var game = Game();
-            string output = Play(game, "wait 2", "click Club_Ace", "click Club_Two", "show Hud", "click ButtonUndo",
+            string output = game.Play("wait 2", "click Club_Ace", "click Club_Two", "show Hud", "click ButtonUndo",
                 "show PileSuit1", "show PileTable4", "show Hud", "click Club_Two", "show PileSuit1");
             Assert.Contains("TextScore \"Score: 30\"", output);
             Assert.Equal("Club_Ace", Pile(output, "PileSuit1"));
@@ -244,7 +235,7 @@ namespace Solitaire.Tests
             using var game = new GameHost();
             game.environment["UNITY_OFFLINE"] = "1";
             SeedGame(game, new[] { "3_1+", "1_1 2_5+" }); // a face-down card, so no auto-complete offer
-            string output = Play(game, "click ButtonHint", "show HintController", "show PileTable1",
+            string output = game.Play("click ButtonHint", "show HintController", "show PileTable1",
                 "wait 2", "click Club_Ace", "click ButtonHint", "show HintController", "show PileDeck");
             Assert.Contains("HintText \"Move 1 / 1\"", output);
             Assert.Equal("Club_Ace!", Pile(output, "PileTable1"));
@@ -252,7 +243,7 @@ namespace Solitaire.Tests
             Assert.Equal("-Club_King!", Top(output, "PileDeck"));
 
             SeedGame(game, new[] { "* 2_5+" }, deck: "");
-            string none = Play(game, "click ButtonHint", "show HintController");
+            string none = game.Play("click ButtonHint", "show HintController");
             Assert.Contains("HintText \"No More Moves\"", none);
         }
 
@@ -264,7 +255,7 @@ namespace Solitaire.Tests
             // Every tableau card face up: the Play menu opens with the offer at load.
             SeedGame(game, new[] { "0_13+ 3_12+", "1_13+ 2_12+", "2_13+", "3_13+" },
                 new[] { "0_1-12", "1_1-12", "2_1-11", "3_1-11" });
-            string output = Play(game, "show MenuPlay", "click ButtonAutoComplete", "wait 6",
+            string output = game.Play("show MenuPlay", "click ButtonAutoComplete", "wait 6",
                 "show PileSuit1", "show PileSuit2", "show PileSuit3", "show PileSuit4", "show PileTable1");
             Assert.Contains("ButtonAutoComplete", output);
             string[] suits = { "Diamond", "Heart", "Spade", "Club" };

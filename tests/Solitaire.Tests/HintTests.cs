@@ -11,7 +11,7 @@ namespace Solitaire.Tests
             // The ace fits four foundations and the waste six two columns (one move each); a king at the bottom of
             // its column and the three that would only swap the fours are not moves.
             using var game = RulesTests.Game("|0_6+|/ / / | /3_7+/2_7+/3_13+/3_4+ 0_3+/2_4+/1_10 2_1+");
-            string output = RulesTests.Play(game, "click ButtonHint", "show HintText", "show PileTable7", "wait 1.5", "show HintText", "show PileWaste");
+            string output = game.Play("click ButtonHint", "show HintText", "show PileTable7", "wait 1.5", "show HintText", "show PileWaste");
             Assert.Contains("HintText \"Move 1 / 2\"", output);
             Assert.Contains("HintText \"Move 2 / 2\"", output);
             Assert.Matches("Spade_Ace\n.*\n.*\n *Highlight", output);
@@ -22,11 +22,11 @@ namespace Solitaire.Tests
         public void DrawHintRunsOutAfterOnePerStockCardAndNeedsAPassLeftForTheWaste()
         {
             using var classic = RulesTests.Game("2_4||/ / / |1_10 0_10+/ / / / / / ");
-            string output = RulesTests.Play(classic, "click ButtonHint", "show HintText", "wait 2", "click ButtonHint", "show HintText");
+            string output = classic.Play("click ButtonHint", "show HintText", "wait 2", "click ButtonHint", "show HintText");
             Assert.Matches("HintText \"Draw From Deck\"[^\"]*HintText \"No More Moves\"", output);
 
             using var vegas = RulesTests.Game("|0_5+ 2_4+|/ / / |1_10 0_10+/ / / / / / ", "PlayerProfile.ScoringType=3");
-            output = RulesTests.Play(vegas, "click ButtonHint", "show HintText");
+            output = vegas.Play("click ButtonHint", "show HintText");
             Assert.Contains("HintText \"No More Moves\"", output);
         }
     }

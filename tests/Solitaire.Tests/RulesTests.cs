@@ -38,15 +38,6 @@ namespace Solitaire.Tests
             return game;
         }
 
-        // Runs the commands; each must reach the game and nothing may throw.
-        internal static string Play(GameHost game, params string[] commands)
-        {
-            string output = game.Run(commands);
-            Assert.DoesNotContain("[host] ", output);
-            Assert.DoesNotContain("[exception] ", output);
-            return output;
-        }
-
         // Every value shown by "show TextScore" / "show Hud", in order.
         internal static int[] Scores(string output)
         {
@@ -65,7 +56,7 @@ namespace Solitaire.Tests
         public void ClassicScoresFromFoundationWasteAndRunsAndUndoesTheClampedDiff()
         {
             using var game = Game("|1_6+|2_1-2/ / / |3_7+/0_3+/1_9 0_10+/3_13+/1_12+ 2_11+/ / ", "SCORE=10");
-            string output = Play(game, "drag Spade_Two Diamond_Three", "show TextScore", "click ButtonUndo", "show TextScore",
+            string output = game.Play("drag Spade_Two Diamond_Three", "show TextScore", "click ButtonUndo", "show TextScore",
                 "click Heart_Six", "show TextScore", "drag Heart_Queen Club_King", "show Hud", "show PileSuit1", "show PileTable4");
             // -15 stops at 0 and records -10; the undo gives back 10 less 2; waste to column +5; a run scores nothing.
             Assert.Equal(new[] { 0, 8, 13, 13 }, Scores(output));
@@ -78,7 +69,7 @@ namespace Solitaire.Tests
         public void VegasScoresFoundationMovesOnlyAndUndoesWithoutPenalty()
         {
             using var game = Game("|1_6+|2_1-2/ / / |3_7+/0_3+/1_9 2_3+/1_10 0_10+/ / / ", "SCORE=-52 PlayerProfile.ScoringType=3");
-            string output = Play(game, "drag Spade_Two Diamond_Three", "show TextScore", "click ButtonUndo", "show TextScore",
+            string output = game.Play("drag Spade_Two Diamond_Three", "show TextScore", "click ButtonUndo", "show TextScore",
                 "click Heart_Six", "show TextScore", "click Spade_Three", "show TextScore", "show PileTable3");
             Assert.Equal(new[] { -57, -52, -52, -47 }, Scores(output));
             Assert.Equal("Heart_Nine", Pile(output, "PileTable3"));
@@ -90,18 +81,18 @@ namespace Solitaire.Tests
             const string waste = "|0_5+|/ / / |1_10 0_10+/ / / / / / ";
             using var classic = Game(waste, "SCORE=50 DECKPASSES=1 GameplayManager.cardsToDraw=3");
             // Free pass, its undo restores the pass count (so the next pass is free again), then the third costs 20.
-            string output = Play(classic, "click PileDeck", "show TextScore", "click ButtonUndo", "show TextScore", "show PileWaste",
+            string output = classic.Play("click PileDeck", "show TextScore", "click ButtonUndo", "show TextScore", "show PileWaste",
                 "click PileDeck", "show TextScore", "click PileDeck", "click PileDeck", "show TextScore");
             Assert.Equal(new[] { 50, 48, 48, 28 }, Scores(output));
             Assert.Equal("Diamond_Five", Pile(output, "PileWaste"));
 
             using var vegas1 = Game(waste, "SCORE=-52 PlayerProfile.ScoringType=3");
-            output = Play(vegas1, "click PileDeck", "show PileDeck", "show PileWaste");
+            output = vegas1.Play("click PileDeck", "show PileDeck", "show PileWaste");
             Assert.Contains("ResetIcon (DeckResetBlocked)", output);
             Assert.Equal("Diamond_Five", Pile(output, "PileWaste"));
 
             using var vegas3 = Game(waste, "SCORE=-52 DECKPASSES=1 PlayerProfile.ScoringType=3 GameplayManager.cardsToDraw=3");
-            output = Play(vegas3, "show PileDeck", "click PileDeck", "click PileDeck", "click PileDeck", "show PileDeck", "show PileWaste");
+            output = vegas3.Play("show PileDeck", "click PileDeck", "click PileDeck", "click PileDeck", "show PileDeck", "show PileWaste");
             Assert.Contains("ResetIcon (DeckReset)\n", output);
             Assert.Contains("ResetIcon (DeckResetBlocked)", output);
             Assert.Equal("Diamond_Five", Pile(output, "PileWaste"));
@@ -112,7 +103,7 @@ namespace Solitaire.Tests
         {
             using var game = Game("||0_1-13/1_1-13/2_1-13/3_1-11|3_13+/3_12+/ / / / / ", "SCORE=50");
             // Every column is face up, so the Play menu offers auto-complete at load; it is closed first.
-            string output = Play(game, "click ButtonCancel", "wait 10", "show TextScore", "click Club_Queen", "wait 20",
+            string output = game.Play("click ButtonCancel", "wait 10", "show TextScore", "click Club_Queen", "wait 20",
                 "show Hud", "click Club_King", "show TextScore");
             // No time runs before the first touch; +10, then -2 twice in 21 s; +10 and 700000 / 25 for a win under 25 s.
             Assert.Equal(new[] { 50, 56, 28066 }, Scores(output));
@@ -123,7 +114,7 @@ namespace Solitaire.Tests
         public void ColumnsTakeAlternateColoursOneRankDownAndKingsOnEmptyFoundationsTakeTheSuitUp()
         {
             using var game = Game("||2_1+/ / / |3_7+/2_6+/1_5+/1_9 0_13+ 2_12+/ /1_2+/1_10 0_10+");
-            string output = Play(game, "drag Spade_Six Club_Seven", "drag Heart_Five Club_Seven", "drag Spade_Six PileTable5",
+            string output = game.Play("drag Spade_Six Club_Seven", "drag Heart_Five Club_Seven", "drag Spade_Six PileTable5",
                 "drag Heart_Five PileSuit2", "drag Heart_Two PileSuit1", "drag Diamond_King PileTable5", "drag Spade_Queen PileSuit1",
                 "show GameplayManager");
             Assert.Equal("Club_Seven", Pile(output, "PileTable1"));

@@ -64,7 +64,7 @@ namespace Solitaire.Tests
         {
             const string old = "{\"cards\":[\"0_4\"],\"pileFrom\":\"PileDeck\",\"pileTo\":\"PileWaste\",\"cardsOpened\":null,\"scoreDiff\":0,\"deckPasses\":0}";
             using var game = RulesTests.Game("2_9|1_6+|2_1-2/ / / |3_7+/1_9 2_3+/1_10 0_10+/ / / / ", "SCORE=10", old);
-            RulesTests.Play(game, "click Spade_Three", "click PileDeck");
+            game.Play("click Spade_Three", "click PileDeck");
             var saved = JObject.Parse(game.SaveFile);
             Assert.Equal(old + ";{\"cards\":[\"2_3\"],\"pileFrom\":\"PileTable2\",\"pileTo\":\"PileSuit1\",\"cardsOpened\":[\"1_9\"],\"scoreDiff\":15,\"deckPasses\":0}" +
                          ";{\"cards\":[\"2_9\"],\"pileFrom\":\"PileDeck\",\"pileTo\":\"PileWaste\",\"cardsOpened\":null,\"scoreDiff\":0,\"deckPasses\":0}",
