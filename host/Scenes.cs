@@ -132,6 +132,13 @@ public static class Scenes
 
     private static void BuildMain()
     {
+        // The main camera carries the looping music, which the game's SoundManager takes as its ambient source.
+        GameObject mainCamera = new GameObject("Main Camera", typeof(Camera));
+        AudioSource music = mainCamera.AddComponent<AudioSource>();
+        music.clip = Resources.Load<AudioClip>("EnumSound/Music");
+        music.loop = true;
+        music.playOnAwake = true;
+
         Set(new GameObject("PlayerProfile").AddComponent<PlayerProfile>(), "useAsInstance", true);
         new GameObject("EventSystem").AddComponent<EventSystem>();
 

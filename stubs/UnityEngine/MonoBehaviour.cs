@@ -116,6 +116,7 @@ namespace UnityEngine
             if (hold > 0) return;
             foreach (Component c in go.m_Components.ToArray())
                 if (c is MonoBehaviour mb) SyncOne(mb);
+                else if (c is AudioSource source) source.Sync();
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) SyncTree(child.m_GameObject);
         }
 

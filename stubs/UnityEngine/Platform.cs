@@ -119,7 +119,16 @@ namespace UnityEngine
 
     public sealed class Camera : Behaviour
     {
-        public static Camera main { get { return null; } }
+        // The first active, enabled camera of the loaded scenes, or null when there is none.
+        public static Camera main
+        {
+            get
+            {
+                foreach (Object camera in Scenes.ActiveObjects(typeof(Camera)))
+                    if (((Camera)camera).enabled) return (Camera)camera;
+                return null;
+            }
+        }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -144,12 +153,26 @@ namespace UnityEngine
         [SerializeField] private float m_Volume = 1;
         [SerializeField] private AudioClip m_Clip;
         [SerializeField] private bool m_Loop;
+        [SerializeField] private bool m_PlayOnAwake = true;
         private bool m_Playing, m_Paused;
+        [NonSerialized] private bool m_On;
         private double m_End, m_OneShotEnd;
 
-        public float volume { get { return m_Volume; } set { m_Volume = Mathf.Clamp01(value); } }
+        // A change of volume on a playing looped source is printed, as a listener would hear it.
+        public float volume
+        {
+            get { return m_Volume; }
+            set
+            {
+                float volume = Mathf.Clamp01(value);
+                if (volume != m_Volume && m_Loop && isPlaying && m_Clip is not null)
+                    Debug.Print("[audio] " + m_Clip.name + " volume " + volume.ToString(CultureInfo.InvariantCulture));
+                m_Volume = volume;
+            }
+        }
         public AudioClip clip { get { return m_Clip; } set { m_Clip = value; } }
         public bool loop { get { return m_Loop; } set { m_Loop = value; } }
+        public bool playOnAwake { get { return m_PlayOnAwake; } set { m_PlayOnAwake = value; } }
 
         public bool isPlaying
         {
@@ -176,6 +199,14 @@ namespace UnityEngine
             m_Playing = false;
             m_Paused = false;
             m_OneShotEnd = 0;
+        }
+
+        // Brought up to date with its object's activity by the engine: with play on awake, the clip plays each time the source is switched on.
+        internal void Sync()
+        {
+            bool on = enabled && !m_Destroyed && !m_GameObject.m_IsAsset && m_GameObject.activeInHierarchy;
+            if (on && !m_On && m_PlayOnAwake && m_Clip is not null) Play();
+            m_On = on;
         }
 
         public void Pause() { m_Paused = true; }

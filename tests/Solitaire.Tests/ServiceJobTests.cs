@@ -155,13 +155,18 @@ namespace Solitaire.Tests
         }
 
         [Fact]
-        public void TapPlaysSoundUnlessMuted()
+        public void TapPlaysSoundUnlessMutedAndMusicFollowsItsToggle()
         {
             using var game = Game(offline: true);
-            string output = game.Run("wait 2", "click PileDeck", "click ButtonSettings", "click ToggleSound", "click ButtonCloseSettings",
-                "click PileDeck", "show PileWaste");
+            string output = game.Run("wait 2", "click PileDeck", "click ButtonSettings", "click ToggleSound",
+                "click ToggleMusic", "click ToggleMusic", "click ToggleMusic", "click ButtonCloseSettings", "click PileDeck", "show PileWaste");
             Assert.Equal(1, Count(output, "[audio] DeckTapped"));
             Assert.Equal(2, Count(output, "\n      Front ("));
+            Assert.Equal(new[] { "", " volume 0", " volume 1", " volume 0" }, Music(output));
+            Assert.Equal(new[] { "", " volume 0" }, Music(game.Run("wait 1")));
         }
+
+        private static string[] Music(string output) =>
+            output.Split('\n').Where(l => l.StartsWith("[audio] Music")).Select(l => l.Substring(13)).ToArray();
     }
 }
