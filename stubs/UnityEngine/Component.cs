@@ -29,8 +29,7 @@ namespace UnityEngine
             {
                 if (m_Enabled == value) return;
                 m_Enabled = value;
-                if (this is MonoBehaviour behaviour) Engine.Sync(behaviour);
-                else if (this is AudioSource source && Engine.hold == 0) source.Sync();
+                Engine.Sync(this);
             }
         }
 

@@ -86,7 +86,7 @@ namespace UnityEngine
             Component component = (Component)Activator.CreateInstance(componentType, true);
             component.m_GameObject = this;
             m_Components.Add(component);
-            if (component is MonoBehaviour behaviour) Engine.Sync(behaviour);
+            if (component is Behaviour behaviour) Engine.Sync(behaviour);
             return component;
         }
 

@@ -115,14 +115,16 @@ namespace UnityEngine
         {
             if (hold > 0) return;
             foreach (Component c in go.m_Components.ToArray())
-                if (c is MonoBehaviour mb) SyncOne(mb);
-                else if (c is AudioSource source) source.Sync();
+                if (c is Behaviour behaviour) Sync(behaviour);
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) SyncTree(child.m_GameObject);
         }
 
-        internal static void Sync(MonoBehaviour behaviour)
+        // A behaviour's lifecycle, or an audio source's play on awake, follows its object's activity.
+        internal static void Sync(Behaviour behaviour)
         {
-            if (hold == 0) SyncOne(behaviour);
+            if (hold > 0) return;
+            if (behaviour is MonoBehaviour mb) SyncOne(mb);
+            else if (behaviour is AudioSource source) source.Sync();
         }
 
         // Brings one behaviour to the state its object's activity asks for: Awake once, then OnEnable / OnDisable.

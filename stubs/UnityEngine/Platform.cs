@@ -122,12 +122,7 @@ namespace UnityEngine
         // The first active, enabled camera of the loaded scenes, or null when there is none.
         public static Camera main
         {
-            get
-            {
-                foreach (Object camera in Scenes.ActiveObjects(typeof(Camera)))
-                    if (((Camera)camera).enabled) return (Camera)camera;
-                return null;
-            }
+            get { return Scenes.ActiveObjects(typeof(Camera)).Cast<Camera>().FirstOrDefault(camera => camera.enabled); }
         }
     }
 
