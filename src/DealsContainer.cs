@@ -166,19 +166,20 @@ public static class DealsContainer
         dealWinningItems.Add(new DealItem(EASY_SLOW, dealWinningItems.Count + 1));
         dealWinningItems.Add(new DealItem(EASY_FAST, dealWinningItems.Count + 1));
         dealWinningItems.Add(new DealItem(MEDIUM_FAST, dealWinningItems.Count + 1));
-        dealWinningItems.Add(new DealItem(DIFFICULT_FAST, dealWinningItems.Count + 1));
+        // Points back to the first item, so the schedule wraps.
+        dealWinningItems.Add(new DealItem(DIFFICULT_FAST, 0));
 
         #endregion
 
         // A sheet that loads replaces the whole schedule. Each row is classification, then next
-        // index, and int.Parse throws on a non-numeric second column.
+        // index; a row without a numeric second column (a header, an empty cell) is skipped.
         Action action = () =>
                         {
                             GoogleSheetsLoader.GoogleSheetValues googleSheetValues = GoogleSheetsLoader.GetValues(RANGE_R);
                             if(googleSheetValues == null || googleSheetValues.values == null) return;
 
                             dealRandomItems.Clear();
-                            foreach(var value in googleSheetValues.values) dealRandomItems.Add(new DealItem(value[0], int.Parse(value[1])));
+                            foreach(var value in googleSheetValues.values) if(value.Length > 1 && int.TryParse(value[1], out int nextIndex)) dealRandomItems.Add(new DealItem(value[0], nextIndex));
                         };
         Action action2 = () =>
                          {
@@ -186,7 +187,7 @@ public static class DealsContainer
                              if(googleSheetValues == null || googleSheetValues.values == null) return;
 
                              dealWinningItems.Clear();
-                             foreach(var value in googleSheetValues.values) dealWinningItems.Add(new DealItem(value[0], int.Parse(value[1])));
+                             foreach(var value in googleSheetValues.values) if(value.Length > 1 && int.TryParse(value[1], out int nextIndex)) dealWinningItems.Add(new DealItem(value[0], nextIndex));
                          };
 
         // Runs once now for values already loaded, then again after every later load.
@@ -287,26 +288,24 @@ public static class DealsContainer
         {
             classification = calssification;
             content = FromString(text);
-            // Shuffles using the shared seeded generator, so the order is the same every launch
-            // only while that seed is fixed. Next's upper bound is exclusive, so the final slot is
-            // never picked as a target. index is still 0 here, so every swap involves slot 0.
+            // Shuffles using the shared seeded generator, which is stored, so the order is the same
+            // every launch. Each slot swaps with a random slot at or after it.
             for(int i = 0; i < content.Length; i++)
             {
-                int o = random.Next(0, content.Length - 1);
-                string a = content[index];
+                int o = random.Next(i, content.Length);
+                string a = content[i];
                 string b = content[o];
-                content[index] = b;
+                content[i] = b;
                 content[o] = a;
             }
 
-            // Loaded after the shuffle so the swaps above operate on slot 0 rather than on the
-            // saved position.
-            index = DataStorage.GetInt("DealsContent" + classification, 0);
+            // Loaded after the shuffle. The stored index is the last deal served, starting at -1.
+            index = DataStorage.GetInt("DealsContent" + classification, -1);
         }
 
         /// <summary>
         /// Pre-increments, so stored progress points at the last deal served and the first call on
-        /// a new pool returns entry 1. Past the end it returns empty without saving further
+        /// a new pool returns entry 0. Past the end it returns empty without saving further
         /// progress.
         /// </summary>
         public string Get()
@@ -322,12 +321,13 @@ public static class DealsContainer
         }
 
         /// <summary>
-        /// Nothing in this class stores "DealsContent.random", so unless something else sets it,
-        /// each launch draws a fresh random seed.
+        /// The first launch draws a random seed and stores it under "DealsContent.random", so the
+        /// pools keep their order while their saved positions persist.
         /// </summary>
         static DealsContent()
         {
             int seed = DataStorage.GetInt("DealsContent.random", Random.Range(Int32.MinValue, Int32.MaxValue));
+            DataStorage.SetInt("DealsContent.random", seed);
             random = new System.Random(seed);
         }
     }

@@ -20,7 +20,7 @@ public class LayoutPileTable : MonoBehaviour, ILayout
 
     public void Refresh()
     {
-        Card[] cards = GetComponentsInChildren<Card>();
+        Card[] cards = GetComponentsInChildren<Card>(true);
         int height = 0;
         for (int i = 0; i < cards.Length; i++)
         {

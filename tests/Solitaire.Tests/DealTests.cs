@@ -66,19 +66,26 @@ namespace Solitaire.Tests
                 next[i] = DataStorage.GetInt("DealsContainer.dealRandomItemIndex");
             }
             Assert.Equal(Enumerable.Range(1, 27).Append(22), next);
-            Assert.Contains(deals[0], Lines("d1ef"));
+            // A pool serves each of its five deals once (its first included), in an order kept across launches.
+            Assert.Equal(Lines("d1ef").Order(), new[] { deals[0], deals[2], deals[6], deals[10], deals[14] }.Order());
+            Assert.True(DataStorage.HasKey("DealsContent.random"));
             Assert.Contains(deals[1], Lines("d1es"));
             Assert.Contains(deals[3], Lines("d1ms"));
             Assert.Contains(deals[27], Lines("d1ds"));
-            Assert.Equal("", deals[25]);  // a pool serves four deals, the schedule moves on
+            Assert.Equal("", deals[25]);  // a used-up pool serves nothing, the schedule moves on
 
+            // The winning schedule (es ef mf df) wraps to its start.
             DataStorage.SetInt("GameplayManager.cardsToDraw", 3);
-            Assert.Contains(DealsContainer.GetDeal(true), Lines("d3es"));
-            Assert.Contains(DealsContainer.GetDeal(true), Lines("d3ef"));
+            string[] winning = Enumerable.Range(0, 5).Select(_ => DealsContainer.GetDeal(true)).ToArray();
+            Assert.Contains(winning[0], Lines("d3es"));
+            Assert.Contains(winning[1], Lines("d3ef"));
+            Assert.Contains(winning[4], Lines("d3es"));
+            Assert.Equal(1, DataStorage.GetInt("DealsContainer.dealWinningItemIndex"));
 
-            // A loaded BALANCE_RANDOM sheet replaces the schedule: rows of classification and next index.
+            // A loaded BALANCE_RANDOM sheet replaces the schedule: rows of classification and next index; a header
+            // row and a row without an index are skipped.
             string sheet = Path.Combine(Environment.GetEnvironmentVariable("UNITY_CACHE_PATH"), "balance.json");
-            File.WriteAllText(sheet, "{\"valueRanges\":[{\"values\":[" + string.Join(",", Enumerable.Repeat("[\"ms\",\"5\"]", 30)) + "]}]}");
+            File.WriteAllText(sheet, "{\"valueRanges\":[{\"values\":[[\"class\",\"next\"],[\"ef\"]," + string.Join(",", Enumerable.Repeat("[\"ms\",\"5\"]", 30)) + "]}]}");
             GoogleSheetsLoader.Load(new Uri(sheet) + "?ranges=BALANCE_RANDOM!A1:B1000");
             UnityEngine.EngineHost.Run(0.1f);
             DataStorage.SetInt("GameplayManager.cardsToDraw", 1);

@@ -236,11 +236,14 @@ namespace Solitaire.Tests
             game.environment["UNITY_OFFLINE"] = "1";
             SeedGame(game, new[] { "3_1+", "1_1 2_5+" }); // a face-down card, so no auto-complete offer
             string output = game.Play("click ButtonHint", "show HintController", "show PileTable1",
-                "wait 2", "click Club_Ace", "click ButtonHint", "show HintController", "show PileDeck");
+                "wait 2", "click Club_Ace", "click ButtonHint", "show HintController", "show PileDeck",
+                "wait 0.6", "click ButtonHint", "show PileDeck");
             Assert.Contains("HintText \"Move 1 / 1\"", output);
             Assert.Equal("Club_Ace!", Pile(output, "PileTable1"));
             Assert.Contains("HintText \"Draw From Deck\"", output);
             Assert.Equal("-Club_King!", Top(output, "PileDeck"));
+            // Asked again while the last highlight fades out: the same card is highlighted again.
+            Assert.Equal("-Club_King!", Top(output, "PileDeck", 1));
 
             SeedGame(game, new[] { "* 2_5+" }, deck: "");
             string none = game.Play("click ButtonHint", "show HintController");

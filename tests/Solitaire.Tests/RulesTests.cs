@@ -73,6 +73,16 @@ namespace Solitaire.Tests
                 "click Heart_Six", "show TextScore", "click Spade_Three", "show TextScore", "show PileTable3");
             Assert.Equal(new[] { -57, -52, -52, -47 }, Scores(output));
             Assert.Equal("Heart_Nine", Pile(output, "PileTable3"));
+
+            // Cumulative: an undo takes the running total back too, and each deal charges 52 to it. With the winning
+            // list used up (offline), each deal is shuffled.
+            using var cumulative = Game("|1_6+|2_1-2/ / / |3_7+/0_3+/1_9 2_3+/1_10 0_10+/ / / ",
+                "SCORE=-52 PlayerProfile.ScoringType=7 GameplayRulesVegas.cumulativeScoreVegas=-52 DealsContainer.dealIndex=9");
+            output = cumulative.Play("drag Spade_Two Diamond_Three", "click ButtonUndo", "drag Spade_Two Diamond_Three", "click ButtonUndo",
+                "click ButtonPlay", "click ButtonRandom", "wait 2", "show Hud", "show PileTable7",
+                "click ButtonPlay", "click ButtonRandom", "wait 2", "show PileTable7");
+            Assert.Equal(new[] { -104 }, Scores(output));
+            Assert.NotEqual(Pile(output, "PileTable7"), Pile(output.Substring(output.LastIndexOf("\nPileTable7")), "PileTable7"));
         }
 
         [Fact]

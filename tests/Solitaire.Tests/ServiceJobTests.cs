@@ -92,7 +92,7 @@ namespace Solitaire.Tests
             Assert.Contains("\"version\":\"sheet-1\"", (string) Saved(game, "dictionaryString", "RemoteAppConfig.config"));
             Assert.Equal("boosted", (string) Saved(game, "dictionaryString", "RemoteAppConfig.profile"));
             Assert.Contains("\"boost\":\"Boost\"", Line(output, "[unity-analytics] GameStart {\"gameID\":2,"));
-            Assert.Equal(1, (int) Saved(game, "dictionaryInt", "DealsContentd1es"));
+            Assert.Equal(0, (int) Saved(game, "dictionaryInt", "DealsContentd1es")); // its first deal served
         }
 
         [Fact]

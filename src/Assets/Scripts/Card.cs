@@ -109,7 +109,7 @@ namespace Assets.Scripts
 		{
 			currentPile = pile;
 			transform.SetParent(pile.transform);
-			gameplayManager = gameplayManager ?? GetComponentInParent<GameplayManager>();
+			gameplayManager = gameplayManager != null ? gameplayManager : GetComponentInParent<GameplayManager>();
 		}
 
 		public string GetCode()

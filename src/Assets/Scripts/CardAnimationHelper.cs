@@ -217,12 +217,12 @@ namespace Assets.Scripts
         /// </summary>
         public static void HighlightImage(Image effectImage, int cardsCount = 1, bool disableAfter = true, Color? startColor = null, Color? resultColor = null)
         {
+            // Only one hint can run at a time; a running hint is finished before this one starts.
+            StopHintAnimations();
             Vector2 originalHighLightSize = effectImage.rectTransform.sizeDelta;
             effectImage.rectTransform.sizeDelta += new Vector2(0, 61 * (cardsCount - 1));
             effectImage.gameObject.SetActive(true);
             effectImage.color = startColor != null ? (Color)startColor : new Color(1, 1, 1, 1);
-            // Only one hint can run at a time; a running hint is finished before this one starts.
-            StopHintAnimations();
             hintTweener = DOTween.To(() => effectImage.color, x => effectImage.color = x, resultColor != null ? (Color)resultColor : new Color(1, 1, 1, 0), 0.6f).SetLoops(3, LoopType.Yoyo).OnComplete(() => {
                 if (disableAfter)
                 {

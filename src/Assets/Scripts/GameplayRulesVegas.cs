@@ -100,9 +100,9 @@ namespace Assets.Scripts
 
         public void ScoreUndo(int transitionScore)
         {
-            // Undo puts the recorded diff back exactly, with no penalty. The cumulative total is
-            // left as it is.
+            // Undo puts the recorded diff back exactly, with no penalty, to the cumulative total too.
             gameplayValues.score += transitionScore;
+            if (isCumulative) cumulativeScoreVegas += transitionScore;
 
             if (transitionScore != 0)
             {
@@ -159,7 +159,7 @@ namespace Assets.Scripts
         public void GameStart(PileDeck pileDeck, bool isWinningDeal)
 		{
 			// The Boost category always gets a random shuffle here, the reverse of classic mode.
-			// If no stored deal is found, the deck is left as it is.
+			// If no stored deal is found, the deck is shuffled too.
 			if (EngagementConversionHelper.instance.category == EngagementConversionHelper.Category.Boost)
 			{
 				pileDeck.Shuffle();
@@ -171,6 +171,10 @@ namespace Assets.Scripts
 				if (!string.IsNullOrEmpty(deck))
 				{
 					pileDeck.SetDeal(deck);
+				}
+				else
+				{
+					pileDeck.Shuffle();
 				}
 			}
 

@@ -39,6 +39,14 @@ namespace Assets.Scripts
         /// </summary>
         static bool showHintInProgress;
 
+        /// <summary>
+        /// A hint coroutine stopped with its host never calls back, so the flag is cleared here.
+        /// </summary>
+        private void OnDisable()
+        {
+            showHintInProgress = false;
+        }
+
         public static void ResetHintsCounter()
         {
             hintPressCounter = 0;
