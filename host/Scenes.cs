@@ -323,6 +323,8 @@ public static class Scenes
     {
         GameObject list = Box(listName, go.transform, 540, 1100, 1080, 600);
         list.AddComponent<RowLayout>().step = step;
+        // A sample item, as a list laid out in the editor holds; the screen clears the list before it fills it.
+        Box("Placeholder", list.transform, 0, 0, 200, 200);
         Set(screen, prefabField, prefab);
         Set(screen, "container", list.transform);
         Set(screen, "skins", skins);

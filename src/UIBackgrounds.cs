@@ -58,8 +58,8 @@ public class UIBackgrounds : MonoBehaviour
 
 		buttonDone.onClick.AddListener(Hide);
 
-		while (container.childCount != 0)
-			Destroy(container.GetChild(0).gameObject);
+		for (var i = container.childCount - 1; i >= 0; i--)
+			Destroy(container.GetChild(i).gameObject);
 
 		skinPreviews = new UIBackgroundSet[skins.Length];
 		for (var i = 0; i < skins.Length; i++)

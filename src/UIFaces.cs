@@ -61,8 +61,8 @@ public class UIFaces : MonoBehaviour
 
 		buttonDone.onClick.AddListener(Hide);
 
-		while (container.childCount != 0)
-			Destroy(container.GetChild(0).gameObject);
+		for (var i = container.childCount - 1; i >= 0; i--)
+			Destroy(container.GetChild(i).gameObject);
 
 		skinPreviews = new UIFacesSet[skins.Length];
 		for (var i = 0; i < skins.Length; i++)

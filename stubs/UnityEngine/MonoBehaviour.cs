@@ -68,6 +68,7 @@ namespace UnityEngine
         internal static int frameCount;
         internal static double time;
         private static readonly List<Coroutine> s_Coroutines = new List<Coroutine>();
+        private static readonly List<Object> s_Doomed = new List<Object>();
         private static readonly Dictionary<(Type, string), MethodInfo> s_Methods = new Dictionary<(Type, string), MethodInfo>();
 
         // The most-derived declaration of a lifecycle method, any visibility.
@@ -175,6 +176,11 @@ namespace UnityEngine
             else obj.m_Destroyed = true;
         }
 
+        internal static void DestroyLater(Object obj)
+        {
+            if (!s_Doomed.Contains(obj)) s_Doomed.Add(obj);
+        }
+
         private static void DestroyTree(GameObject go)
         {
             foreach (Transform child in go.m_Transform.m_Children.ToArray()) DestroyTree(child.m_GameObject);
@@ -231,6 +237,9 @@ namespace UnityEngine
             StepCoroutines();
             foreach (MonoBehaviour mb in Behaviours(true))
                 if (mb.m_On && mb.m_Started) Call(mb, "LateUpdate");
+            Object[] doomed = s_Doomed.ToArray();
+            s_Doomed.Clear();
+            foreach (Object obj in doomed) Destroy(obj);
             inFrame = false;
             Scenes.RunPendingLoad();
             Input.EndFrame();

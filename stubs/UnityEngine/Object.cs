@@ -51,9 +51,10 @@ namespace UnityEngine
             return m_Destroyed ? "null" : name + " (" + GetType().FullName + ")";
         }
 
+        // As in Unity, the object is destroyed after the frame's updates; until then it stays where it is.
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj);
+            Engine.DestroyLater(obj);
         }
 
         public static void DontDestroyOnLoad(Object target)

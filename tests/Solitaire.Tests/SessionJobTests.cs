@@ -115,8 +115,12 @@ namespace Solitaire.Tests
         public void ChosenCardBackShowsOnTheCardsAndAfterARestart()
         {
             using var game = Game();
-            string output = game.Run("wait 2", "click ButtonSettings", "click ButtonBacks", "click BacksList/Red",
+            // Each skin screen clears the placeholder from its list first (with Destroy deferred, as in Unity).
+            string output = game.Run("wait 2", "click ButtonSettings", "click ButtonBackgrounds", "click ButtonBackgroundsDone",
+                "click ButtonFaces", "click ButtonFacesDone", "click ButtonBacks", "show BacksList", "click BacksList/Red",
                 "show PreviewBack", "click ButtonPreviewDone", "show ImageBack", "show PileTable7");
+            Assert.Contains("BacksList\n  Flat", output);
+            Assert.DoesNotContain("Placeholder", output);
             Assert.Contains("PreviewBack (Back_Red)", output);
             Assert.Contains("ImageBack (Back_Red)", output);
             Assert.Contains("      Back (Back_Red)", output);
