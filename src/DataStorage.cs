@@ -24,7 +24,15 @@ public static class DataStorage
         {
             using (var sr = File.OpenText(filePath))
             {
-                data = JsonConvert.DeserializeObject<Data>(sr.ReadToEnd());
+                // A save file cut short (empty or broken JSON) is dropped, so the storage still works.
+                try
+                {
+                    data = JsonConvert.DeserializeObject<Data>(sr.ReadToEnd()) ?? data;
+                }
+                catch (JsonException ex)
+                {
+                    Debug.LogException(ex);
+                }
             }
         }
 

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -219,6 +220,12 @@ namespace Solitaire.Tests
             string fresh = corrupt.Run("wait 1", "show TextMoves", "show PileTable7");
             Assert.Contains("TextMoves \"Moves: 0\"\n", fresh);
             Assert.Contains("Front (Default_diamondJack)", fresh);
+
+            // A save file cut short (the app killed while writing it): the game starts afresh and saves again.
+            using var cut = Game();
+            File.WriteAllText(Path.Combine(cut.cache, "data.ds"), cut.SaveFile.Substring(0, 20));
+            Assert.Contains("TextMoves \"Moves: 0\"\n", cut.Run("wait 2", "show TextMoves"));
+            Assert.Equal(1, (int)Saved(cut, "dictionaryInt", "ProfileStorage.GAME_ID"));
         }
     }
 }
