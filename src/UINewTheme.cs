@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -49,19 +50,20 @@ public class UINewTheme : MonoBehaviour
             return;
         }
 
-        // The stored time uses the default format for both writing and reading, so parsing depends
-        // on the culture staying the same.
+        // The stored time is written and read in the invariant culture, so a change of the device's
+        // language or region does not break it; a time that still cannot be read does not hold the offer.
         if (DataStorage.HasKey(KEY_TIME))
         {
             var str = DataStorage.GetString(KEY_TIME, string.Empty);
-            if ((DateTime.UtcNow - DateTime.Parse(str)).TotalMinutes < WAIT_MINUTES)
+            if (DateTime.TryParse(str, CultureInfo.InvariantCulture, DateTimeStyles.None, out var time) &&
+                (DateTime.UtcNow - time).TotalMinutes < WAIT_MINUTES)
             {
                 return;
             }
         }
         // The time is saved when the offer appears, so the 120-minute wait counts from the last
         // offer and not from a dismissal.
-        DataStorage.SetString(KEY_TIME, DateTime.UtcNow.ToString());
+        DataStorage.SetString(KEY_TIME, DateTime.UtcNow.ToString(CultureInfo.InvariantCulture));
         DataStorage.Save();
         imagePreview.overrideSprite = skin.sprite;
         // Marking the skin keeps the same background from being offered twice.

@@ -143,6 +143,14 @@ namespace Solitaire.Tests
             Assert.Contains("PreviewBackground (Background_Green)", output);
             Assert.Contains("[host] unknown object: NewTheme", output);
             Assert.NotNull(Saved(game, "dictionaryInt", "UINewTheme.shown"));
+
+            // The last offer's time was stored under another region setting than the device's now.
+            using var german = NearWin(new Dictionary<string, int> { ["SkinBackground.Default_used"] = 0 });
+            JObject save = JObject.Parse(german.SaveFile);
+            save["dictionaryString"]["UINewTheme.time"] = "03/14/2024 17:05:06";
+            File.WriteAllText(Path.Combine(german.cache, "data.ds"), save.ToString());
+            german.environment["LANG"] = "de_DE.UTF-8";
+            Assert.Contains("NewThemePreview (Background_Green)", german.Play("click Club_King", "wait 3", "show NewThemePreview"));
         }
 
         [Fact]
