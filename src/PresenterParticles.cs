@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using UnityEngine;
 
 [RequireComponent(typeof(ParticleSystem))]
@@ -26,11 +27,24 @@ public class PresenterParticles : PresenterBehaviour
         gameObject.SetActive(true);
         // Random.Range with ints excludes the upper bound: amountMin 3 and amountMax 6 emit 3 to 5
         // particles.
-        this.Wait(delay, () => (m_ParticleSystem = m_ParticleSystem ?? GetComponent<ParticleSystem>()).Emit(UnityEngine.Random.Range(amountMin, amountMax)));
+        this.Wait(delay, () =>
+        {
+            (m_ParticleSystem = m_ParticleSystem ?? GetComponent<ParticleSystem>()).Emit(UnityEngine.Random.Range(amountMin, amountMax));
+            StartCoroutine(WaitStopped(onShown));
+        });
+    }
+
+    // Calls back once the particles stop playing, so a group that waits on inProgress completes.
+    private IEnumerator WaitStopped(Action onShown)
+    {
+        while (inProgress)
+            yield return null;
+        onShown.InvokeSafe();
     }
 
     /// <summary>
-    /// Deactivates the object right away and never invokes the callback, for both Show and Hide.
+    /// Deactivates the object right away and never invokes the callback; in a PresenterParallel the
+    /// other presenters' callbacks complete the hide.
     /// </summary>
     public override void Hide(Action onHidden)
     {
