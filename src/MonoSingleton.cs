@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Lazily finds or creates the single instance of T; SingletonAwake runs on the lazy path and from
-/// Awake when no instance is set.
+/// Lazily finds or creates the single instance of T; SingletonAwake runs from Awake when no instance
+/// is set, and on the lazy path for a found object.
 /// </summary>
 public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T>
 {
@@ -16,10 +16,12 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
             if (_instance == null)
             {
                 _instance = new GameObject(typeof(T).ToString(), typeof(T)).GetComponent<T>();
+                // Awake of the new component has already run SingletonAwake.
+                return _instance;
             }
 
-            // SingletonAwake runs again whenever the getter has to rebuild the instance after it
-            // was cleared.
+            // A found object runs SingletonAwake here; its Awake skipped it while another instance
+            // was set.
             _instance.SingletonAwake();
             return _instance;
         }
@@ -46,10 +48,10 @@ public abstract class MonoSingleton<T> : MonoBehaviour where T : MonoSingleton<T
     }
 
     /// <summary>
-    /// Any destroyed instance clears the static, even one that never became the singleton.
+    /// Only the singleton itself clears the static when destroyed, not another instance.
     /// </summary>
     private void OnDestroy()
     {
-        _instance = null;
+        if (_instance == this) _instance = null;
     }
 }
