@@ -120,7 +120,7 @@ public static class DataStorage
     {
         lock (lockObject)
         {
-            var isRemoved = data.dictionaryInt.Remove(key) || data.dictionaryFloat.Remove(key) || data.dictionaryString.Remove(key);
+            var isRemoved = data.dictionaryInt.Remove(key) | data.dictionaryFloat.Remove(key) | data.dictionaryString.Remove(key);
         }
     }
 

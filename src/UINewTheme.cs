@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -33,12 +34,9 @@ public class UINewTheme : MonoBehaviour
 
         var rnd = new System.Random();
         var arr = new List<SkinBackground>(skins);
-        // Shuffles by a random comparer, giving an order that is uneven and not guaranteed
-        // consistent, so the offered skin varies between calls.
-        arr.Sort((x, y) =>
-        {
-            return rnd.Next(-1, 1);
-        });
+        // Shuffles by a random key drawn once per skin, so the offered skin varies between calls
+        // and every order is as likely.
+        arr = arr.OrderBy(item => rnd.Next()).ToList();
 
         skin = arr.Find(item =>
         {

@@ -13,8 +13,8 @@ public class UIRules : MonoBehaviour
 
     public void Show()
     {
-        // Awake is called here in case Show runs before the object was ever active; each such call
-        // adds one more Hide listener to the button.
+        // Awake is called here in case Show runs before the object was ever active; its guard makes
+        // the setup run once.
         Awake();
         gameObject.SetActive(true);
         presenter.Show();
@@ -30,6 +30,9 @@ public class UIRules : MonoBehaviour
 
     private void Awake()
     {
+        if (presenter != null)
+            return;
+
         presenter = GetComponent<IPresenter>();
         buttonDone.onClick.AddListener(Hide);
     }
