@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -115,8 +116,12 @@ namespace Solitaire.Tests
         public void ChosenCardBackShowsOnTheCardsAndAfterARestart()
         {
             using var game = Game();
-            string output = game.Run("wait 2", "click ButtonSettings", "click ButtonBacks", "click BacksList/Red",
+            // Each skin screen clears the placeholder from its list first (with Destroy deferred, as in Unity).
+            string output = game.Run("wait 2", "click ButtonSettings", "click ButtonBackgrounds", "click ButtonBackgroundsDone",
+                "click ButtonFaces", "click ButtonFacesDone", "click ButtonBacks", "show BacksList", "click BacksList/Red",
                 "show PreviewBack", "click ButtonPreviewDone", "show ImageBack", "show PileTable7");
+            Assert.Contains("BacksList\n  Flat", output);
+            Assert.DoesNotContain("Placeholder", output);
             Assert.Contains("PreviewBack (Back_Red)", output);
             Assert.Contains("ImageBack (Back_Red)", output);
             Assert.Contains("      Back (Back_Red)", output);
@@ -138,6 +143,14 @@ namespace Solitaire.Tests
             Assert.Contains("PreviewBackground (Background_Green)", output);
             Assert.Contains("[host] unknown object: NewTheme", output);
             Assert.NotNull(Saved(game, "dictionaryInt", "UINewTheme.shown"));
+
+            // The last offer's time was stored under another region setting than the device's now.
+            using var german = NearWin(new Dictionary<string, int> { ["SkinBackground.Default_used"] = 0 });
+            JObject save = JObject.Parse(german.SaveFile);
+            save["dictionaryString"]["UINewTheme.time"] = "03/14/2024 17:05:06";
+            File.WriteAllText(Path.Combine(german.cache, "data.ds"), save.ToString());
+            german.environment["LANG"] = "de_DE.UTF-8";
+            Assert.Contains("NewThemePreview (Background_Green)", german.Play("click Club_King", "wait 3", "show NewThemePreview"));
         }
 
         [Fact]
@@ -215,6 +228,12 @@ namespace Solitaire.Tests
             string fresh = corrupt.Run("wait 1", "show TextMoves", "show PileTable7");
             Assert.Contains("TextMoves \"Moves: 0\"\n", fresh);
             Assert.Contains("Front (Default_diamondJack)", fresh);
+
+            // A save file cut short (the app killed while writing it): the game starts afresh and saves again.
+            using var cut = Game();
+            File.WriteAllText(Path.Combine(cut.cache, "data.ds"), cut.SaveFile.Substring(0, 20));
+            Assert.Contains("TextMoves \"Moves: 0\"\n", cut.Run("wait 2", "show TextMoves"));
+            Assert.Equal(1, (int)Saved(cut, "dictionaryInt", "ProfileStorage.GAME_ID"));
         }
     }
 }
