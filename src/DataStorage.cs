@@ -29,9 +29,8 @@ public static class DataStorage
                 {
                     data = JsonConvert.DeserializeObject<Data>(sr.ReadToEnd()) ?? data;
                 }
-                catch (JsonException ex)
+                catch (JsonException)
                 {
-                    Debug.LogException(ex);
                 }
             }
         }
