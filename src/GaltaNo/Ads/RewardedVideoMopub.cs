@@ -98,9 +98,11 @@ namespace GaltaNo.Ads
             else
             {
                 // When nothing is loaded, a request is made and the caller fails at once; the
-                // video is not shown later.
+                // video is not shown later, so no later event may run the callbacks.
                 MoPubAndroid.RequestRewardedVideo(adUnit, null, null, null, 99999, 99999);
-                onFailed.InvokeSafe();
+                onCompleted = null;
+                onFailed = null;
+                onfailed.InvokeSafe();
             }
         }
 
@@ -125,9 +127,9 @@ namespace GaltaNo.Ads
 
         private void HandleLoaded(string id)
         {
-            // Contains is used here, unlike the exact match in the interstitial, so a load for
-            // another unit only clears availability if its id does not contain this one.
-            mIsAvailable = id.Contains(adUnit);
+            // Contains is used here, unlike the exact match in the interstitial; a load for
+            // another unit leaves availability as it is.
+            mIsAvailable |= id.Contains(adUnit);
         }
 
         private void HandleFailed(string id, string data)
@@ -139,10 +141,11 @@ namespace GaltaNo.Ads
 
             mIsAvailable = false;
             RequestAd();
-            // A load or play failure runs onCompleted, the reward path, without checking
-            // shouldReward.
-            onCompleted.InvokeSafe();
+            // A load or play failure runs onFailed; both callbacks are cleared so only one result
+            // runs per show.
+            onFailed.InvokeSafe();
             onCompleted = null;
+            onFailed = null;
         }
 
         private void HandleDisposed(string id)

@@ -1,0 +1,39 @@
+using System;
+using System.Reflection;
+using GaltaNo.Ads;
+using UnityEngine;
+using Xunit;
+
+namespace Solitaire.Tests
+{
+    /// <summary>The MoPub ad providers, with the SDK's events raised as its native side raises them (in-process).</summary>
+    [Collection("InProcess")]
+    public class ProviderTests
+    {
+        private string log = "";
+
+        private static void Raise(string mopubEvent, params object[] args) =>
+            ((Delegate)typeof(MoPubManager).GetField(mopubEvent, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(args);
+
+        private void Show(IRewardedVideo ad) => ad.Show(null, null, () => log += "completed ", () => log += "failed ");
+
+        [Fact]
+        public void MopubRewardedVideoFailsOnceAndRewardsOnlyAWatchedVideo()
+        {
+            var video = new RewardedVideoMopub("R1");
+            // Nothing loaded: the show fails at once, and its request failing later tells nothing more.
+            Show(video);
+            Raise("OnRewardedVideoFailedEvent", "R1", "no fill");
+            Assert.Equal("failed ", log);
+            EngineHost.Run(2);
+            Raise("OnRewardedVideoLoadedEvent", "R2");
+            Assert.True(video.isAvailable);
+            // A video that fails to play gives no reward (the stand-in's reward and close come after).
+            log = "";
+            Show(video);
+            Raise("OnRewardedVideoFailedToPlayEvent", "R1", "error");
+            EngineHost.Run(0.1f);
+            Assert.Equal("failed ", log);
+        }
+    }
+}
