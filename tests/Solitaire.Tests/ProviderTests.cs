@@ -15,7 +15,23 @@ namespace Solitaire.Tests
         private static void Raise(string mopubEvent, params object[] args) =>
             ((Delegate)typeof(MoPubManager).GetField(mopubEvent, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).DynamicInvoke(args);
 
+        private void Show(IInterstitial ad) => ad.Show(null, null, () => log += "completed ", () => log += "failed ");
+
         private void Show(IRewardedVideo ad) => ad.Show(null, null, () => log += "completed ", () => log += "failed ");
+
+        [Fact]
+        public void MopubInterstitialCompletesWhenClosedNotWhenClickedAndKeepsItsAdWhenAnotherUnitLoads()
+        {
+            var ad = new InterstitialMopub("I1");
+            EngineHost.Run(2);
+            Raise("OnInterstitialLoadedEvent", "I2");
+            Assert.True(ad.isAvailable);
+            Show(ad);
+            Raise("OnInterstitialClickedEvent", "I1");
+            Assert.Equal("", log);
+            EngineHost.Run(0.1f);
+            Assert.Equal("completed ", log);
+        }
 
         [Fact]
         public void MopubRewardedVideoFailsOnceAndRewardsOnlyAWatchedVideo()

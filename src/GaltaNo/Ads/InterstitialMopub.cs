@@ -34,9 +34,6 @@ namespace GaltaNo.Ads
             MoPubManager.OnInterstitialDismissedEvent += HandleInterstitialDismissed;
             MoPubManager.OnInterstitialExpiredEvent += HandleInterstitialDisposed;
             MoPubManager.OnInterstitialFailedEvent += HandleInterstitialFailed;
-            // A click is also handled as a dismissal, so clicking re-requests and runs onCompleted
-            // before the ad closes.
-            MoPubManager.OnInterstitialClickedEvent += HandleInterstitialDismissed;
             MoPubManager.OnInterstitialShownEvent += HandleInterstitialShown;
 
             MoPubAndroid.LoadInterstitialPluginsForAdUnits(new[] {this.adUnit});
@@ -80,8 +77,9 @@ namespace GaltaNo.Ads
             else
             {
                 // When nothing is loaded, a request is made right away and the caller is told the
-                // show failed; the ad is not shown later.
+                // show failed; the ad is not shown later, so no later event may complete it.
                 MoPubAndroid.RequestInterstitialAd(adUnit, string.Empty, string.Empty);
+                onCompleted = null;
                 onFailed.InvokeSafe();
             }
         }
@@ -107,9 +105,9 @@ namespace GaltaNo.Ads
 
         private void HandleInterstitialLoaded(string id)
         {
-            // Exact equality here, unlike the Contains checks elsewhere: a load for any other unit
-            // clears availability.
-            mIsAvailable = id == adUnit;
+            // Exact equality here, unlike the Contains checks elsewhere; a load for any other unit
+            // leaves availability as it is.
+            mIsAvailable |= id == adUnit;
         }
 
         private void HandleInterstitialFailed(string id, string data)
