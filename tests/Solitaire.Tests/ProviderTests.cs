@@ -1,12 +1,14 @@
 using System;
 using System.Reflection;
 using GaltaNo.Ads;
+using GaltaNo.Sound;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Solitaire.Tests
 {
-    /// <summary>The MoPub ad providers, with the SDK's events raised as its native side raises them (in-process).</summary>
+    /// <summary>The MoPub ad providers, with the SDK's events raised as its native side raises them, and the sound sources (in-process).</summary>
     [Collection("InProcess")]
     public class ProviderTests
     {
@@ -50,6 +52,16 @@ namespace Solitaire.Tests
             Raise("OnRewardedVideoFailedToPlayEvent", "R1", "error");
             EngineHost.Run(0.1f);
             Assert.Equal("failed ", log);
+        }
+
+        [Fact]
+        public void SoundSourcesOnTheMainCameraOutliveItsScene()
+        {
+            EngineHost.RegisterScene("CameraScene", () => new GameObject("Main Camera", typeof(Camera)));
+            SceneManager.LoadScene("CameraScene", LoadSceneMode.Additive);
+            SoundManager.volumeSounds = 1;
+            SceneManager.UnloadSceneAsync("CameraScene");
+            Assert.Equal(6, UnityEngine.Object.FindObjectsOfType<AudioSource>().Length);
         }
     }
 }

@@ -35,12 +35,13 @@ namespace GaltaNo.Sound
             if (Camera.main != null)
             {
                 mainGameObject = Camera.main.gameObject;
+                Object.DontDestroyOnLoad(mainGameObject);
             }
             else
             {
                 mainGameObject = new GameObject("SoundManager");
-                // Only the created object is kept across loads; sources on the main camera go away
-                // when its scene unloads.
+                // Like the main camera above, the created object is kept across loads, so the
+                // sources outlive every scene.
                 Object.DontDestroyOnLoad(mainGameObject);
             }
 
