@@ -44,6 +44,7 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 	private Category m_Category;
 
 	private readonly System.Text.RegularExpressions.Regex rgx = new System.Text.RegularExpressions.Regex("[^a-zA-Z0-9]");
+	private readonly System.Text.RegularExpressions.Regex rgxNumber = new System.Text.RegularExpressions.Regex("[^0-9.]");
 
 	public string categoryForAnalytics { get { return DataStorage.GetString(BOOSTED, Category.None.ToString()); } }
 
@@ -164,10 +165,9 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 				}
 			}
 
-			float value = UnityEngine.Random.value;
+			float value = UnityEngine.Random.value * 100;
 
-			// Chances here are whole integers compared against a value in 0 to 1, so any boost of
-			// 1 or more always selects Boost and 0 never does.
+			// Chances here are whole percentages, so the roll is scaled to 0 to 100.
 			if(value < boostChance)
 				m_Category = Category.Boost;
 			else if(value < boostChance + antiboosChance)
@@ -218,10 +218,9 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 
 			string trackerId = rgx.Replace(row[0], string.Empty).ToLower();
 			string siteId = rgx.Replace(row[1], string.Empty).ToLower();
-			// Sheet values are percentages; 25 becomes 0.25. Stripping non-alphanumerics also
-			// removes a decimal point, so 12.5 becomes 1.25.
-			float boostChance = float.Parse(rgx.Replace(row[2], string.Empty).ToLower()) * 0.01f;
-			float antiboostChance = float.Parse(rgx.Replace(row[3], string.Empty).ToLower()) * 0.01f;
+			// Sheet values are percentages; 25 becomes 0.25 and 12.5 becomes 0.125.
+			float boostChance = float.Parse(rgxNumber.Replace(row[2], string.Empty), System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
+			float antiboostChance = float.Parse(rgxNumber.Replace(row[3], string.Empty), System.Globalization.CultureInfo.InvariantCulture) * 0.01f;
 			string appProfile = row[4];
 			config.boosters[i] = new ConfigBooster() { trackerId = trackerId, siteId = siteId, boostChance = boostChance, antiboostChance = antiboostChance, appProfile = appProfile };
 		}

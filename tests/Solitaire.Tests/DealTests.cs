@@ -54,6 +54,33 @@ namespace Solitaire.Tests
             Category(null);
         }
 
+        // Of 40 category reads after a roll, how many give Boost.
+        private static int Boosts(Action roll)
+        {
+            DataStorage.SetInt("Engagement.GamesWon", 0);
+            return Enumerable.Range(0, 40).Count(_ =>
+            {
+                roll();
+                return EngagementConversionHelper.instance.category == EngagementConversionHelper.Category.Boost;
+            });
+        }
+
+        [Fact]
+        public void BoostChancesAreWholePercentagesInTheSignalAndMayBeFractionalInTheSheet()
+        {
+            // A 1 % boost by signal and a 12.5 % boost in the sheet stay rare.
+            Assert.InRange(Boosts(() => Dispatcher.SendSignal("BOOST_CHANCE?boost=1&antiboost=99")), 0, 20);
+
+            string sheet = Path.Combine(Environment.GetEnvironmentVariable("UNITY_CACHE_PATH"), "boost.json");
+            File.WriteAllText(sheet, "{\"valueRanges\":[{\"values\":[[\"t4\",\"default\",\"12.5\",\"87.5\",\"\"]]}]}");
+            DataStorage.SetString("attribution_tracker_id", "t4");
+            GoogleSheetsLoader.Load(new Uri(sheet) + "?ranges=" + EngagementConversionHelper.RANGE);
+            UnityEngine.EngineHost.Run(0.1f);
+            Assert.InRange(Boosts(() => DataStorage.DeleteKey("EngagementConversionHelper.boosted")), 0, 20);
+            DataStorage.DeleteKey("attribution_tracker_id");
+            Category(null);
+        }
+
         [Fact]
         public void ScheduleWalksTheDifficultyPoolsWrapsAndFollowsTheBalanceSheet()
         {
