@@ -38,6 +38,7 @@ public static class MopubHelper
             return;
         }
 
+        state = State.Waiting;
         UnityEventsHelper.StartCoroutine(InitCoroutine(adUnit));
     }
 
@@ -68,8 +69,8 @@ public static class MopubHelper
             yield return new WaitForSeconds(10);
         }
 
-        // An initialization exception is logged and still moves the state to Waiting, so Init
-        // never retries.
+        // An initialization exception is logged and the state stays Waiting, so Init never
+        // retries.
         try
         {
             MoPubAndroid.InitializeSdk(adUnit);
