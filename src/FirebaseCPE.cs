@@ -37,7 +37,7 @@ public class FirebaseCPE : MonoSingleton<FirebaseCPE>
 		form.AddField("installId", installId);
 		form.AddField("userId", userId);
 
-		WWW www = new WWW(URL, form);
+		using WWW www = new WWW(URL, form);
 
 		yield return www;
 

@@ -18,7 +18,7 @@ namespace GaltaNo
             var settingsSecure = new AndroidJavaClass("android.provider.Settings$Secure");
             userId = settingsSecure.CallStatic<string>("getString", contentResolver, "android_id");
 
-            if (String.Equals(userId, String.Empty))
+            if (String.IsNullOrEmpty(userId))
             {
                 userId = DataStorage.GetString(KEY_USER_ID, Guid.NewGuid().ToString());
             }

@@ -27,7 +27,7 @@ namespace PelteTix
 		public void Load()
 		{
 			// With no Identifier there is no native banner to address, so the failure is reported
-			// through the static fail-load event. The literal "null" stands in for a missing id so
+			// through the static view fail-load event. The literal "null" stands in for a missing id so
 			// subscribers still get text.
 			if (Identifier == null)
 			{
@@ -96,13 +96,13 @@ namespace PelteTix
 		private static void OnFailLoad(string ixvivex)
 		{
 			var events = new IxviVexEvents();
-			events.AdDidFailLoad(ixvivex);
+			events.IxviVexViewDidFailLoad(ixvivex);
 		}
 
 		private static void OnFailShow(string ixvivex)
 		{
 			var events = new IxviVexEvents();
-			events.AdShowFailed(ixvivex);
+			events.IxviVexViewDidFailShow(ixvivex);
 		}
 	}
 }

@@ -69,7 +69,7 @@ namespace GaltaNo.Ads
 
             Debug.Log($"BannerMopub.Show: {adUnitKey}");
 
-            analyticsParams = analyticsparams;
+            analyticsParams = analyticsparams ?? new Dictionary<string, object>();
 
             // The banner is created once, on the first Show, and starts hidden so it only appears
             // when availability is confirmed below.
@@ -91,8 +91,8 @@ namespace GaltaNo.Ads
 
                 onShown.InvokeSafe();
 
-                // A null parameter set becomes an empty one here, so the copy below has something
-                // to start from.
+                // A null parameter set has already become an empty one above, so the copy below
+                // has something to start from.
                 analyticsParams ??= new Dictionary<string, object>();
 
                 // Copying keeps the caller's dictionary unchanged while the common keys are added;

@@ -124,9 +124,9 @@ namespace GaltaNo.Analytics
 
                 if (attribution == null)
                 {
-                    // A null result returns before Save, the attributed parameter and the signal,
-                    // even though the defaults are already set.
-                    return;
+                    // A null result is taken as an empty attribution, so the organic defaults are
+                    // saved, and the attributed parameter and the signal are sent.
+                    attribution = new KochavaAttribution();
                 }
 
                 // A tracker id equal to default counts as not attributed.
