@@ -91,10 +91,6 @@ namespace GaltaNo.Ads
 
                 onShown.InvokeSafe();
 
-                // A null parameter set has already become an empty one above, so the copy below
-                // has something to start from.
-                analyticsParams ??= new Dictionary<string, object>();
-
                 // Copying keeps the caller's dictionary unchanged while the common keys are added;
                 // a caller key named gameID, adUnitKey or adsProvider makes this initializer throw
                 // on the duplicate.
