@@ -39,24 +39,24 @@ namespace Solitaire.Tests
         public void UndoStackBelongsToOneGameAndPopsNewestFirst()
         {
             GameplayState.Clear();
-            Assert.Null(GameplayState.GetTrasition(7));
+            Assert.Null(GameplayState.GetTransition(7));
             GameplayState.AddTransition(7, Move("0_1", 10));
             GameplayState.AddTransition(7, Move("1_2", -15));
             string[] stored = DataStorage.GetString("GameplayState.UNDO_STATE").Split(';');
             Assert.Equal(2, stored.Length);
             Assert.Contains("\"1_2\"", stored[1]);
 
-            Assert.Null(GameplayState.GetTrasition(8));
-            GameplayState.Transition last = GameplayState.GetTrasition(7);
+            Assert.Null(GameplayState.GetTransition(8));
+            GameplayState.Transition last = GameplayState.GetTransition(7);
             Assert.Equal(new[] { "1_2" }, last.cards);
             Assert.Equal(-15, last.scoreDiff);
             Assert.Equal("PileTable1", last.pileTo);
 
             // A transition recorded for another game drops the old stack.
             GameplayState.AddTransition(9, Move("2_3"));
-            Assert.Equal("2_3", GameplayState.GetTrasition(9).cards[0]);
-            Assert.Null(GameplayState.GetTrasition(9));
-            Assert.Null(GameplayState.GetTrasition(7));
+            Assert.Equal("2_3", GameplayState.GetTransition(9).cards[0]);
+            Assert.Null(GameplayState.GetTransition(9));
+            Assert.Null(GameplayState.GetTransition(7));
         }
 
         [Fact]
@@ -83,7 +83,7 @@ namespace Solitaire.Tests
             Assert.True(GameplayState.hasSavedState);
             GameplayState.Clear();
             Assert.False(GameplayState.hasSavedState);
-            Assert.Null(GameplayState.GetTrasition(3));
+            Assert.Null(GameplayState.GetTransition(3));
         }
     }
 }

@@ -329,7 +329,7 @@ namespace Assets.Scripts
 
 			// Attaches the opened card to the most recent transition, so undo closes it before
 			// moving cards back.
-			GameplayState.Transition transition = GameplayState.GetTrasition(ProfileStorage.gameId);
+			GameplayState.Transition transition = GameplayState.GetTransition(ProfileStorage.gameId);
 			transition.cardsOpened = new string[] { card.GetCode() };
 			GameplayState.AddTransition(ProfileStorage.gameId, transition);
 		}
@@ -343,7 +343,7 @@ namespace Assets.Scripts
 
 			// Score changes are folded into the latest transition, creating one if none exists, so
 			// undo can subtract the total.
-			var tData = GameplayState.GetTrasition(ProfileStorage.gameId) ?? new GameplayState.Transition();
+			var tData = GameplayState.GetTransition(ProfileStorage.gameId) ?? new GameplayState.Transition();
 
 			tData.scoreDiff += scoreDiff;
 
@@ -932,7 +932,7 @@ namespace Assets.Scripts
 
 			CardAnimationHelper.StopHintAnimations();
 
-			GameplayState.Transition transition = GameplayState.GetTrasition(ProfileStorage.gameId);
+			GameplayState.Transition transition = GameplayState.GetTransition(ProfileStorage.gameId);
 
 			if (transition == null)
 				return;

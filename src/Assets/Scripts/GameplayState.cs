@@ -337,7 +337,7 @@ namespace Assets.Scripts
         /// Pops the latest transition and writes the shortened stack back. It returns null if the
         /// stack belongs to another game or is empty.
         /// </summary>
-        public static Transition GetTrasition(int curGameId)
+        public static Transition GetTransition(int curGameId)
         {
             int oldGameId = DataStorage.GetInt(KEY_GAMEID, -1);
             if (oldGameId != curGameId || !DataStorage.HasKey(KEY_UNDO_STATE))
