@@ -173,7 +173,7 @@ public static class DealsContainer
 
         // A sheet that loads replaces the whole schedule. Each row is classification, then next
         // index; a row without a numeric second column (a header, an empty cell) is skipped.
-        Action action = () =>
+        Action loadRandomSchedule = () =>
                         {
                             GoogleSheetsLoader.GoogleSheetValues googleSheetValues = GoogleSheetsLoader.GetValues(RANGE_R);
                             if(googleSheetValues == null || googleSheetValues.values == null) return;
@@ -181,7 +181,7 @@ public static class DealsContainer
                             dealRandomItems.Clear();
                             foreach(var value in googleSheetValues.values) if(value.Length > 1 && int.TryParse(value[1], out int nextIndex)) dealRandomItems.Add(new DealItem(value[0], nextIndex));
                         };
-        Action action2 = () =>
+        Action loadWinningSchedule = () =>
                          {
                              GoogleSheetsLoader.GoogleSheetValues googleSheetValues = GoogleSheetsLoader.GetValues(RANGE_W);
                              if(googleSheetValues == null || googleSheetValues.values == null) return;
@@ -191,10 +191,10 @@ public static class DealsContainer
                          };
 
         // Runs once now for values already loaded, then again after every later load.
-        action();
-        action2();
-        GoogleSheetsLoader.onLoadDone += action;
-        GoogleSheetsLoader.onLoadDone += action2;
+        loadRandomSchedule();
+        loadWinningSchedule();
+        GoogleSheetsLoader.onLoadDone += loadRandomSchedule;
+        GoogleSheetsLoader.onLoadDone += loadWinningSchedule;
 
         dealRandomItemsIndex = DataStorage.GetInt(DEAL_ITEM_RANDOM_INDEX, 0);
         dealWinningItemsIndex = DataStorage.GetInt(DEAL_ITEM_WINNING_INDEX, 0);
@@ -284,9 +284,9 @@ public static class DealsContainer
         private readonly string[] content;
         private int index;
 
-        public DealsContent(string calssification, string text)
+        public DealsContent(string classification, string text)
         {
-            classification = calssification;
+            this.classification = classification;
             content = FromString(text);
             // Shuffles using the shared seeded generator, which is stored, so the order is the same
             // every launch. Each slot swaps with a random slot at or after it.
