@@ -225,7 +225,7 @@ namespace Assets.Scripts
 				Analytics.SendEvent("GameOver", new Dictionary<string, object>()
 			  {
 				{ "gameID", ProfileStorage.gameId },
-				{ "isTutorial", PileDeck.deckcode == "1_2;2_10;0_7;0_4;2_6;2_1;0_13;0_8;0_1;2_12;1_1;2_7;1_7;1_10;2_4;0_6;2_5;0_5;2_11;1_12;2_3;3_7;1_8;1_5;0_11;3_5;3_11;3_10;0_9;1_3;1_6;0_12;0_2;3_8;1_4;3_9;2_8;0_10;3_6;3_13;1_13;1_11;3_2;3_12;2_2;2_9;3_3;0_3;1_9;3_1;2_13;3_4;" },
+				{ "isTutorial", PileDeck.deckcode == DealsContainer.FIRST_DEAL },
 				{ "hintUsed", gameplayValuesTemp.hintCount },
 				{ "undoUsed", gameplayValuesTemp.undoCount },
 				{ "shuffleType", gameplayValuesTemp.isWinning ? SHUFFLE_TYPE_WINNING : SHUFFLE_TYPE_RANDOM },
@@ -540,7 +540,7 @@ namespace Assets.Scripts
 				Analytics.SendEvent("GameOver", new Dictionary<string, object>()
 				{
 					{ "gameID", ProfileStorage.gameId },
-					{ "isTutorial",  PileDeck.deckcode == "1_2;2_10;0_7;0_4;2_6;2_1;0_13;0_8;0_1;2_12;1_1;2_7;1_7;1_10;2_4;0_6;2_5;0_5;2_11;1_12;2_3;3_7;1_8;1_5;0_11;3_5;3_11;3_10;0_9;1_3;1_6;0_12;0_2;3_8;1_4;3_9;2_8;0_10;3_6;3_13;1_13;1_11;3_2;3_12;2_2;2_9;3_3;0_3;1_9;3_1;2_13;3_4;"},
+					{ "isTutorial",  PileDeck.deckcode == DealsContainer.FIRST_DEAL},
 					{ "hintUsed", gameplayValues.hintCount },
 					{ "undoUsed", gameplayValues.undoCount },
 					{ "shuffleType", gameplayValues.isWinning ? SHUFFLE_TYPE_WINNING : SHUFFLE_TYPE_RANDOM },
@@ -575,7 +575,7 @@ namespace Assets.Scripts
 				{ "skinCardBack", ProfileStorage.skinBack.name },
 				{ "skinBackground", ProfileStorage.skinBackground.name },
 				{ "shuffleType", gameplayValues.isWinning ? SHUFFLE_TYPE_WINNING : SHUFFLE_TYPE_RANDOM },
-				{ "isTutorial", PileDeck.deckcode == "1_2;2_10;0_7;0_4;2_6;2_1;0_13;0_8;0_1;2_12;1_1;2_7;1_7;1_10;2_4;0_6;2_5;0_5;2_11;1_12;2_3;3_7;1_8;1_5;0_11;3_5;3_11;3_10;0_9;1_3;1_6;0_12;0_2;3_8;1_4;3_9;2_8;0_10;3_6;3_13;1_13;1_11;3_2;3_12;2_2;2_9;3_3;0_3;1_9;3_1;2_13;3_4;" },
+				{ "isTutorial", PileDeck.deckcode == DealsContainer.FIRST_DEAL },
 				{ "boost", EngagementConversionHelper.instance.categoryForAnalytics },
 				{ "cardsToDraw", cardsToDraw.ToString() },
 				{ "scoreType", rulesCurrent.scoringType }
@@ -626,7 +626,7 @@ namespace Assets.Scripts
 				{ "skinCardBack", ProfileStorage.skinBack.name },
 				{ "skinBackground", ProfileStorage.skinBackground.name },
 				{ "shuffleType", gameplayValues.isWinning ? SHUFFLE_TYPE_WINNING : SHUFFLE_TYPE_RANDOM },
-				{ "isTutorial", PileDeck.deckcode == "1_2;2_10;0_7;0_4;2_6;2_1;0_13;0_8;0_1;2_12;1_1;2_7;1_7;1_10;2_4;0_6;2_5;0_5;2_11;1_12;2_3;3_7;1_8;1_5;0_11;3_5;3_11;3_10;0_9;1_3;1_6;0_12;0_2;3_8;1_4;3_9;2_8;0_10;3_6;3_13;1_13;1_11;3_2;3_12;2_2;2_9;3_3;0_3;1_9;3_1;2_13;3_4;" },
+				{ "isTutorial", PileDeck.deckcode == DealsContainer.FIRST_DEAL },
 				{ "boost", EngagementConversionHelper.instance.categoryForAnalytics },
 				{ "cardsToDraw", cardsToDraw.ToString() },
 
