@@ -44,7 +44,7 @@ namespace Assets.Scripts
             cards.Add(card);
             card.SetPile(this);
             layout.Add(card);
-            (layout as ILayout).Refresh();
+            layout.Refresh();
             Refresh();
         }
 
@@ -60,7 +60,7 @@ namespace Assets.Scripts
                 layout.Add(card);
                 card.SetPile(this);
             }
-            (layout as ILayout).Refresh();
+            layout.Refresh();
             Refresh();
         }
 

@@ -112,7 +112,7 @@ namespace Assets.Scripts
 
         public void RefreshDeck()
         {
-            (layout as ILayout).Refresh();
+            layout.Refresh();
             for (int i = 0; i < cards.Count; i++)
             {
                 var card = cards[i];
