@@ -18,7 +18,6 @@ public class LayoutPileDeck : MonoBehaviour, ILayout
     {
         // Every card is pinned to the top centre at unit scale, so the deck looks like one stack.
         Card[] cards = GetComponentsInChildren<Card>();
-        int height = 0;
         for (int i = 0; i < cards.Length; i++)
         {
             Card card = cards[i];

@@ -78,12 +78,10 @@ namespace Assets.Scripts
         private void SetFlags(bool value, ScoringFlags flag)
         {
             ScoringFlags oldFlags = scoringFlags.Value;
-            string oldText = oldFlags.ToString();
             if(value)
                 oldFlags |= flag;
             else
                 oldFlags = (ScoringFlags)((int)oldFlags & ~(int)flag);
-            string newText = oldFlags.ToString();
             scoringFlags.Value = oldFlags;
         }
     }
