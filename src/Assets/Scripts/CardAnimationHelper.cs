@@ -299,7 +299,7 @@ namespace Assets.Scripts
             pileDeck.StartCoroutine(DrawFromDeck(cardsToDraw, pileDeck, pileWaste, callback));
         }
 
-        private static IEnumerator DrawFromDeck(int cardsCount, PileDeck pileDeck, PileWaste pieWaste, Action callback)
+        private static IEnumerator DrawFromDeck(int cardsCount, PileDeck pileDeck, PileWaste pileWaste, Action callback)
         {
             // A fixed key, so this lock can only be released by this draw routine's own unlock.
             int lockKey = 4234;
@@ -312,21 +312,21 @@ namespace Assets.Scripts
                 if (card == null)
                 {
                     UnlockInput(lockKey);
-                    pieWaste.RefreshLayout();
+                    pileWaste.RefreshLayout();
                     callback.InvokeSafe();
                     yield break;
                 }
 				pileDeck.RefreshDeck();
                 card.Open(false);
                 card.transform.SetAsLastSibling();
-                pieWaste.Shift();
+                pileWaste.Shift();
                 // The card is added to the waste only once its move ends. The loop waits the same
                 // time, so each card lands before the next starts.
-                card.transform.DOMove(pieWaste.WorldTopCardPosition, DECK_SHIFT_DELAY)
+                card.transform.DOMove(pileWaste.WorldTopCardPosition, DECK_SHIFT_DELAY)
                     .SetEase(Ease.OutQuart).
 		            OnComplete(delegate
 		            {
-              			pieWaste.Add(card);
+              			pileWaste.Add(card);
                     });
 
                 yield return new WaitForSeconds(DECK_SHIFT_DELAY);
@@ -334,7 +334,7 @@ namespace Assets.Scripts
 
             callback.InvokeSafe();
             UnlockInput(lockKey);
-            pieWaste.RefreshLayout();
+            pileWaste.RefreshLayout();
         }
 
         private static void LockInput(int? lockKey = null)

@@ -90,7 +90,7 @@ namespace Assets.Scripts
             // Example: undoing a +10 move passes -10 and takes 12 off the score.
             gameplayValues.score += (transitionScore - 2);
             // The result is clamped at zero, the same as the score setter.
-            gameplayValues.score = gameplayValues.score < 0 ? 0 : gameplayValues.score; ;
+            gameplayValues.score = gameplayValues.score < 0 ? 0 : gameplayValues.score;
 
             if (transitionScore != 0)
             {
@@ -140,8 +140,8 @@ namespace Assets.Scripts
 
             // In three-card draw the first two passes are free and each pass from the third on
             // costs 20.
-            int canPasses = (gameplayValues.deckPasses >= 3 ? 20: 0);
-            score += -(canPasses);
+            int passPenalty = (gameplayValues.deckPasses >= 3 ? 20: 0);
+            score += -(passPenalty);
             return true;
         }
 

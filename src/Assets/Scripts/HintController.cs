@@ -114,18 +114,18 @@ namespace Assets.Scripts
         /// </summary>
         private List<Move> DistinctMoves(List<Move> moves)
         {
-            List<Move> gamedMoves = new List<Move>();
+            List<Move> distinctMoves = new List<Move>();
             HashSet<Card> set = new HashSet<Card>();
 
             foreach (Move move in moves)
             {
                 if (set.Add(move.card))
                 {
-                    gamedMoves.Add(move);
+                    distinctMoves.Add(move);
                 }
             }
 
-            return gamedMoves;
+            return distinctMoves;
         }
 
         private IEnumerator AnimateDrawFromDeck(PileDeck deckPile, Action onComplete = null)

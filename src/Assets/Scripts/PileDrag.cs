@@ -33,15 +33,15 @@ namespace Assets.Scripts
 
             if (pile == null)
             {
-                Vector3 worldCenterDelta = rt.TransformPoint(rt.rect.center + new Vector2(0f, -rt.rect.height * 0.5f));
-                eventData.position = worldCenterDelta;
+                Vector3 worldBottomEdge = rt.TransformPoint(rt.rect.center + new Vector2(0f, -rt.rect.height * 0.5f));
+                eventData.position = worldBottomEdge;
                 pile = TryToGetPile(eventData);
             }
 
             if (pile == null)
             {
-                Vector3 worldCenterDeltaFunc = rt.TransformPoint(rt.rect.center + new Vector2(0f, rt.rect.height * 0.5f));
-                eventData.position = worldCenterDeltaFunc;
+                Vector3 worldTopEdge = rt.TransformPoint(rt.rect.center + new Vector2(0f, rt.rect.height * 0.5f));
+                eventData.position = worldTopEdge;
                 pile = TryToGetPile(eventData);
             }
 
