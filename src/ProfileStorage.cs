@@ -56,7 +56,7 @@ public static class ProfileStorage
 		gameplayTimeTotalLast 	= DataStorage.GetFloat(GAMEPLAY_TIME, 0);
 	}
 
-	public	static string notifiactionsConfig	
+	public	static string notificationsConfig	
 	{
 		get => DataStorage.GetString(NOTIFICATIONS_CONFIG, string.Empty);
 		set

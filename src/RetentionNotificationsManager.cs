@@ -26,7 +26,7 @@ public static class RetentionNotificationsManager
 			return;
 
 		rows = config.values;
-		ProfileStorage.notifiactionsConfig = JsonConvert.SerializeObject(rows);
+		ProfileStorage.notificationsConfig = JsonConvert.SerializeObject(rows);
 	}
 
 	public static void OnApplicationPause(bool paused)
