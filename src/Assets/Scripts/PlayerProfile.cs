@@ -32,7 +32,7 @@ namespace Assets.Scripts
         private void Awake()
         {
             // With no saved value, the flags start as 1.
-            scoringFlags.Value = (ScoringFlags) GetIntFromPrefs(KEY_SCORING_TYPE, 1);
+            scoringFlags.Value = (ScoringFlags) GetIntFromPrefs(KEY_SCORING_TYPE, (int) ScoringFlags.ScoringEnabled);
         }
 
         public void ToggleScoring(bool isOn)
