@@ -32,7 +32,7 @@ namespace Assets.Scripts
         private void Awake()
         {
             // With no saved value, the flags start as 1.
-            scoringFlags.Value = (ScoringFlags) GetIntFromPrefs(KEY_SCORING_TYPE, 1);
+            scoringFlags.Value = (ScoringFlags) GetIntFromPrefs(KEY_SCORING_TYPE, (int) ScoringFlags.ScoringEnabled);
         }
 
         public void ToggleScoring(bool isOn)
@@ -78,12 +78,10 @@ namespace Assets.Scripts
         private void SetFlags(bool value, ScoringFlags flag)
         {
             ScoringFlags oldFlags = scoringFlags.Value;
-            string oldText = oldFlags.ToString();
             if(value)
                 oldFlags |= flag;
             else
                 oldFlags = (ScoringFlags)((int)oldFlags & ~(int)flag);
-            string newText = oldFlags.ToString();
             scoringFlags.Value = oldFlags;
         }
     }
