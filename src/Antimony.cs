@@ -102,7 +102,7 @@ public static class Antimony
             var containers = action.strategies;
             foreach (var container in containers)
             {
-                if (container.entanceSignal != signal)
+                if (container.entranceSignal != signal)
                 {
                     continue;
                 }
@@ -110,7 +110,7 @@ public static class Antimony
                 if (container.CanAppear())
                 {
                     container.IncrementAppearance();
-                    sendSignal(action.signalSucces);
+                    sendSignal(action.signalSuccess);
                 }
                 else
                 {
@@ -142,7 +142,7 @@ public static class Antimony
             {
                 foreach (var strategy in action.strategies)
                 {
-                    unsubscribe(strategy.entanceSignal, OnSignalReceived);
+                    unsubscribe(strategy.entranceSignal, OnSignalReceived);
                 }
             }
         }
@@ -152,8 +152,8 @@ public static class Antimony
         {
             foreach (var strategy in action.strategies)
             {
-                strategy.hash = currentProfile.name + action.signalFail + action.signalSucces + strategy.entanceSignal;
-                subscribe(strategy.entanceSignal, OnSignalReceived);
+                strategy.hash = currentProfile.name + action.signalFail + action.signalSuccess + strategy.entranceSignal;
+                subscribe(strategy.entranceSignal, OnSignalReceived);
 
                 if (strategy.isResettable)
                 {
@@ -216,7 +216,7 @@ public static class Antimony
             {
                 foreach (var strategy in action.strategies)
                 {
-                    unsubscribe(strategy.entanceSignal, OnSignalReceived);
+                    unsubscribe(strategy.entranceSignal, OnSignalReceived);
 
                     if (newConfig.version != mainConfig.version)
                     {

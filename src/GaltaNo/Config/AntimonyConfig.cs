@@ -25,14 +25,14 @@ namespace GaltaNo.Config
 
 	public class Action
 	{
-		[JsonProperty("signal_success")] public string signalSucces;
+		[JsonProperty("signal_success")] public string signalSuccess;
 		[JsonProperty("signal_fail")] public string signalFail;
 		[JsonProperty("strategies")] public Strategy[] strategies;
 	}
 
 	public class Strategy
 	{
-		[JsonProperty("entarnce_signal")] public string entanceSignal;
+		[JsonProperty("entarnce_signal")] public string entranceSignal;
 		[JsonProperty("steps")] public Step[] steps;
 		[JsonProperty("is_resettable")] public bool isResettable;
 		
@@ -41,7 +41,7 @@ namespace GaltaNo.Config
 		public const string CUR_NUMBER_APPEARANCE = "RemoteAdConfig{0}_currrentNumberOfAppearance";
 		public const string CUR_CONTAINER = "RemoteAdConfig{0}_currrentContainer";
 
-		private int currrentNumberOfAppearance
+		private int currentNumberOfAppearance
 		{
 			get
 			{
@@ -54,7 +54,7 @@ namespace GaltaNo.Config
 			}
 		}
 
-		private int currrentContainer
+		private int currentContainer
 		{
 			get
 			{
@@ -80,14 +80,14 @@ namespace GaltaNo.Config
 				return;
 			}
 
-			if (this.currrentContainer > this.steps.Length - 1)
+			if (this.currentContainer > this.steps.Length - 1)
 			{
 				return;
 			}
 
-			var container = steps[this.currrentContainer];
+			var container = steps[this.currentContainer];
 
-			this.currrentNumberOfAppearance++;
+			this.currentNumberOfAppearance++;
 
 			if (container.showConditions == null)
 			{
@@ -108,33 +108,33 @@ namespace GaltaNo.Config
 				return false;
 			}
 
-			if (this.currrentContainer > this.steps.Length - 1)
+			if (this.currentContainer > this.steps.Length - 1)
 			{
 				return false;
 			}
 
-			Step step = steps[this.currrentContainer];
+			Step step = steps[this.currentContainer];
 
-			if (!this.CheckСonditions(step, false))
+			if (!this.CheckConditions(step, false))
 			{
-				return this.CheckСonditions(step, true);
+				return this.CheckConditions(step, true);
 			}
 
-			this.currrentContainer++;
+			this.currentContainer++;
 
-			if (this.currrentContainer > this.steps.Length - 1)
+			if (this.currentContainer > this.steps.Length - 1)
 			{
 				return false;
 			}
 
-			this.currrentNumberOfAppearance = 0;
+			this.currentNumberOfAppearance = 0;
 
-			step = steps[this.currrentContainer];
+			step = steps[this.currentContainer];
 
-			return this.CheckСonditions(step, true);
+			return this.CheckConditions(step, true);
 		}
 
-		private bool CheckСonditions(Step container, bool checkForShow)
+		private bool CheckConditions(Step container, bool checkForShow)
 		{
 			var condition = checkForShow ? container.showConditions : container.completionConditions;
 
@@ -144,7 +144,7 @@ namespace GaltaNo.Config
 			}
 
 			condition = Antimony.FillConditionsString(condition);
-			condition = condition.Replace("{#ofappearances}", this.currrentNumberOfAppearance.ToString());
+			condition = condition.Replace("{#ofappearances}", this.currentNumberOfAppearance.ToString());
 
 			return CSharpExpression.Evaluate<bool>(condition);
 		}
