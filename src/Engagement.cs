@@ -144,7 +144,7 @@ public class Engagement : MonoBehaviour
         }
         else
         {
-            System.Action action = () =>
+            System.Action readConfig = () =>
             {
                 GoogleSheetsLoader.GoogleSheetValues googleSheetValues = GoogleSheetsLoader.GetValues(RANGE);
                 // A missing sheet falls back to defaults. Fewer than ten rows or a non-integer
@@ -169,8 +169,8 @@ public class Engagement : MonoBehaviour
                     gamesWon3 = int.Parse(googleSheetValues.values[9][0])
                 };
             };
-            action();
-            GoogleSheetsLoader.onLoadDone += action;
+            readConfig();
+            GoogleSheetsLoader.onLoadDone += readConfig;
             
         }
     }

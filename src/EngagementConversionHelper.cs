@@ -146,7 +146,7 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 
 			string[] values = arrayWithValues[1].Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries);
 
-			int boostChance = 0; int antiboosChance = 0;
+			int boostChance = 0; int antiboostChance = 0;
 			foreach(var iter in values)
 			{
 				string[] pair = iter.Split(new[] { '=' }, StringSplitOptions.RemoveEmptyEntries);
@@ -160,7 +160,7 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 					boostChance = int.Parse(pair[1]);
 					break;
 				case "antiboost":
-					antiboosChance = int.Parse(pair[1]);
+					antiboostChance = int.Parse(pair[1]);
 					break;
 				}
 			}
@@ -170,7 +170,7 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 			// Chances here are whole percentages, so the roll is scaled to 0 to 100.
 			if(value < boostChance)
 				m_Category = Category.Boost;
-			else if(value < boostChance + antiboosChance)
+			else if(value < boostChance + antiboostChance)
 				m_Category = Category.Antiboost;
 		});
 
@@ -187,14 +187,14 @@ public class EngagementConversionHelper : GaltaNo.SingletonMonoBehaviour<Engagem
 		if(DataStorage.HasKey(BOOSTED))
 			return;
 
-		ParceConfig();
+		ParseConfig();
 
 		// Parses again whenever the sheet finishes loading, since values may not be ready at
 		// Awake.
-		GoogleSheetsLoader.onLoadDone += ParceConfig;
+		GoogleSheetsLoader.onLoadDone += ParseConfig;
 	}
 
-	private void ParceConfig()
+	private void ParseConfig()
 	{
 		GoogleSheetsLoader.GoogleSheetValues values = GoogleSheetsLoader.GetValues(RANGE);
 
