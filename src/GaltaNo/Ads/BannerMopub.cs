@@ -119,21 +119,21 @@ namespace GaltaNo.Ads
             MoPubAndroid.ShowBanner(adUnitId, false);
         }
 
-        private void OnAdFailed(string obj, string data)
+        private void OnAdFailed(string id, string data)
         {
-            if (!obj.Contains(adUnitId))
+            if (!id.Contains(adUnitId))
             {
                 return;
             }
 
-            Debug.Log($"BannerMopub.OnAdFailed: {adUnitKey} {obj} {data}");
+            Debug.Log($"BannerMopub.OnAdFailed: {adUnitKey} {id} {data}");
 
             onFailed.InvokeSafe();
         }
 
-        private void OnAdClicked(string obj)
+        private void OnAdClicked(string id)
         {
-            if (!obj.Contains(adUnitId))
+            if (!id.Contains(adUnitId))
             {
                 return;
             }
@@ -149,17 +149,17 @@ namespace GaltaNo.Ads
 
             Analytics.Analytics.SendEvent("AdsClickBn", parameters, EnumPriority.High);
             ProfileStorage.adsClicks++;
-            Debug.Log($"BannerMopub.OnAdClicked: {adUnitKey}{obj}");
+            Debug.Log($"BannerMopub.OnAdClicked: {adUnitKey}{id}");
         }
 
-        private void OnAdLoaded(string data, float obj)
+        private void OnAdLoaded(string id, float height)
         {
-            if (!data.Contains(adUnitId))
+            if (!id.Contains(adUnitId))
             {
                 return;
             }
 
-            Debug.Log($"BannerMopub.OnAdLoaded: {adUnitKey} {obj} {data}");
+            Debug.Log($"BannerMopub.OnAdLoaded: {adUnitKey} {height} {id}");
 
             // onLoaded fires on every load report for this unit, including refreshes of a banner
             // already shown.

@@ -34,12 +34,12 @@ namespace GaltaNo.Ads
             MoPubManager.OnRewardedVideoFailedEvent += HandleFailed;
             // A failure to play is handled the same way as a load failure.
             MoPubManager.OnRewardedVideoFailedToPlayEvent +=
-                (str, data) =>
+                (id, data) =>
                 {
-                    Debug.Log($"MoPubManager.onRewardedVideoFailedToPlayEvent: {str}\n{data}");
-                    HandleFailed(str, data);
+                    Debug.Log($"MoPubManager.onRewardedVideoFailedToPlayEvent: {id}\n{data}");
+                    HandleFailed(id, data);
                 };
-            MoPubManager.OnRewardedVideoReceivedRewardEvent += HandleRewceivedReward;
+            MoPubManager.OnRewardedVideoReceivedRewardEvent += HandleReceivedReward;
             MoPubManager.OnRewardedVideoClickedEvent += HandleClicked;
             MoPubManager.OnRewardedVideoShownEvent += HandleShown;
 
@@ -58,9 +58,9 @@ namespace GaltaNo.Ads
         /// <summary>
         /// Only marks the reward; onCompleted runs when the video is closed or expires.
         /// </summary>
-        private void HandleRewceivedReward(string data1, string data2, float data3)
+        private void HandleReceivedReward(string id, string label, float amount)
         {
-            if (!data1.Contains(adUnit))
+            if (!id.Contains(adUnit))
             {
                 return;
             }
