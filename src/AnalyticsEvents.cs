@@ -10,7 +10,7 @@ public static class AnalyticsEvents {
 	public const string GAME_START = "GameStart";
 	public const string GAME_RESTART = "GameRestart";
 	public const string GAME_OVER = "GameOver";
-	public const string WINNIG_DEAL = "WinningDeal";
+	public const string WINNING_DEAL = "WinningDeal";
 	public const string SOCIAL_SHARE = "SocialShare";
 
 	public const string SETTINGS_CLOSED = "SettingsClosed";

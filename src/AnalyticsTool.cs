@@ -28,9 +28,9 @@ public static class AnalyticsTool
 
 		Action readConfig = () =>
 		{
-			var hashSet = ASMixpanel.config;
+			var disabledEvents = ASMixpanel.config;
 			// Rebuilt from scratch each load, so events dropped from the sheet are enabled again.
-			hashSet.Clear();
+			disabledEvents.Clear();
 
 			var settings = GoogleSheetsLoader.GetValues(MIXPANEL_RANGE);
 			if (settings == null)
@@ -44,7 +44,7 @@ public static class AnalyticsTool
 				// Only rows whose column B is exactly "OFF" add their column A event name.
 				if (status == "OFF")
 				{
-					hashSet.Add(message);
+					disabledEvents.Add(message);
 				}
 			}
 		};

@@ -69,8 +69,7 @@ namespace GaltaNo.Analytics
                 return;
             }
 
-            string serializedString = JsonFx.Json.JsonWriter.Serialize(data);
-            Tracker.SendEvent(name, serializedString);
+            Tracker.SendEvent(name, JsonFx.Json.JsonWriter.Serialize(data));
         }
 
         public void Flush()

@@ -75,18 +75,18 @@ namespace GaltaNo.Analytics
 				return;
 			}
 			
-			var valeu = new Value();
+			var properties = new Value();
 			foreach (var kvp in data)
 			{
 				var valueToSend = ConvertToValueDetail(kvp.Value);
 				if (valueToSend != null)
 				{
-					valeu[kvp.Key] = valueToSend;
+					properties[kvp.Key] = valueToSend;
 				}
 			}
 
-			valeu[KEY_SESSION_ID] = sessionID;
-			global::mixpanel.Mixpanel.Track(name, valeu);
+			properties[KEY_SESSION_ID] = sessionID;
+			global::mixpanel.Mixpanel.Track(name, properties);
 		}
 
 		public void Flush()

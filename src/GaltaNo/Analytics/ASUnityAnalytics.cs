@@ -22,7 +22,7 @@ namespace GaltaNo.Analytics
 				switch (state)
 				{
 					case GDPR.State.Accepted:
-						OptOutStatus status = new OptOutStatus
+						OptOutStatus acceptedStatus = new OptOutStatus
 						{
 							deviceStatsEnabled = true,
 							analyticsEnabled = true,
@@ -30,10 +30,10 @@ namespace GaltaNo.Analytics
 							optOut = false,
 							performanceReportingEnabled = true
 						};
-						DPU.SetOptOutStatus(status);
+						DPU.SetOptOutStatus(acceptedStatus);
 						break;
 					case GDPR.State.Declined:
-						OptOutStatus status2 = new OptOutStatus
+						OptOutStatus declinedStatus = new OptOutStatus
 						{
 							deviceStatsEnabled = false,
 							analyticsEnabled = false,
@@ -41,7 +41,7 @@ namespace GaltaNo.Analytics
 							optOut = true,
 							performanceReportingEnabled = false
 						};
-						DPU.SetOptOutStatus(status2);
+						DPU.SetOptOutStatus(declinedStatus);
 						break;
 					case GDPR.State.None:
 					   break;
