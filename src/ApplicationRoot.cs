@@ -399,7 +399,7 @@ public class ApplicationRoot : SingletonMonoBehaviour<ApplicationRoot>
 			return;
 		}
 
-		AndroidTools.MinimazeApp();
+		AndroidTools.MinimizeApp();
 	}
 
 	private void ClearSignalCallbacks()

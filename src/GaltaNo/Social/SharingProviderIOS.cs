@@ -25,16 +25,16 @@ namespace GaltaNo.Social
         /// </summary>
         public void Share(string shareText, string url, string subject = "")
         {
-            SocialSharingStruct sss = new SocialSharingStruct(){ text = shareText + "\n" + url, url = String.Empty, subject = subject};
-            showSocialSharing (ref sss);
+            SocialSharingStruct sharing = new SocialSharingStruct(){ text = shareText + "\n" + url, url = String.Empty, subject = subject};
+            showSocialSharing (ref sharing);
         }
 
         public void Share(string imagePath)
         {
             // Every field except image is set to empty so the native side gets a string for each
             // one.
-            SocialSharingStruct sss = new SocialSharingStruct(){ text = String.Empty, url = String.Empty, image = imagePath, subject = string.Empty};
-            showSocialSharing (ref sss);
+            SocialSharingStruct sharing = new SocialSharingStruct(){ text = String.Empty, url = String.Empty, image = imagePath, subject = string.Empty};
+            showSocialSharing (ref sharing);
         }
 
         /// <summary>
