@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Read side of a Volatile value. Get calls back at once with the current value and again after
-/// every change, until the same callback is passed to Unsubsribe.
+/// every change, until the same callback is passed to Unsubscribe.
 /// </summary>
 public class Actual<T>
 {
@@ -21,7 +21,7 @@ public class Actual<T>
         callback(getValue());
     }
 
-    public void Unsubsribe(Action<T> callback)
+    public void Unsubscribe(Action<T> callback)
     {
         callbacks.Remove(callback);
     }

@@ -17,7 +17,7 @@ public abstract class BaseView<T> : BaseView
     void OnDestroy()
     {
         if (actualData != null)
-            actualData.Unsubsribe(GetActual);
+            actualData.Unsubscribe(GetActual);
     }
 
     protected abstract void GetActual(T data);
