@@ -18,12 +18,12 @@ public class UIHud : MonoBehaviour
     /// <summary>
     /// Localized formats take the value as argument {0}.
     /// </summary>
-    private void OnScoreCanged(int score)
+    private void OnScoreChanged(int score)
     {
         textFieldScore.text = string.Format(Localizer.Get("SCORE"), score);
     }
 
-    private void OnTimeCanged(int time)
+    private void OnTimeChanged(int time)
     {
         // Minutes are not wrapped at an hour: 3725 seconds shows as "62:05".
         var timeSpan = TimeSpan.FromSeconds(time);
@@ -32,16 +32,16 @@ public class UIHud : MonoBehaviour
         textFieldTime.text = string.Format(Localizer.Get("TIME"), timeStr);
     }
 
-    private void OnMovesCanged(int moves)
+    private void OnMovesChanged(int moves)
     {
         textFieldMoves.text = string.Format(Localizer.Get("MOVES"), moves);
     }
 
     private void Awake()
     {
-        ApplicationRoot.instance.eventScoreChanged += OnScoreCanged;
-        ApplicationRoot.instance.eventMovesChanged += OnMovesCanged;
-        ApplicationRoot.instance.eventTimeChanged += OnTimeCanged;
+        ApplicationRoot.instance.eventScoreChanged += OnScoreChanged;
+        ApplicationRoot.instance.eventMovesChanged += OnMovesChanged;
+        ApplicationRoot.instance.eventTimeChanged += OnTimeChanged;
 
         // Score text is shown only when the current scoring type has ScoringEnabled set.
         PlayerProfile.instance.actualScoring.Get((type) =>

@@ -81,7 +81,7 @@ public class UINewTheme : MonoBehaviour
         });
     }
 
-    private void OnCLickPreview()
+    private void OnClickPreview()
     {
         uiPreview.Show(skin, ProfileStorage.skinBack, ProfileStorage.skinFace, () => {
             // Applying from the preview only deactivates this panel and does not set KEY_SHOWN, so
@@ -107,7 +107,7 @@ public class UINewTheme : MonoBehaviour
         }
     }
 
-    private void OnGameWinned(GameplayValues values)
+    private void OnGameWin(GameplayValues values)
     {
         Show();
     }
@@ -115,9 +115,9 @@ public class UINewTheme : MonoBehaviour
     private void Awake()
     {
         buttonLater.onClick.AddListener(Hide);
-        buttonPreview.onClick.AddListener(OnCLickPreview);
+        buttonPreview.onClick.AddListener(OnClickPreview);
         ApplicationRoot.instance.eventApplicationStarted += OnApplicationStarted;
-        ApplicationRoot.instance.eventGameWin += OnGameWinned;
+        ApplicationRoot.instance.eventGameWin += OnGameWin;
         gameObject.SetActive(false);
     }
 }
