@@ -176,11 +176,11 @@ public class UIMenuOptions : MonoBehaviour {
 			// Cumulative Vegas is offered only when scoring and Vegas are both set.
 			panelCumulativeVegasScoring.SetActive(vegasEnabled && scoringEnabled);
 			// The toggles read raw flag bits: 1 for scoring, 2 for Vegas, 4 for cumulative Vegas.
-			toggleScoring.isOn = (((int)currentScoringFlags & 1) > 0);
+			toggleScoring.isOn = (((int)currentScoringFlags & (int)ScoringFlags.ScoringEnabled) > 0);
 			// Regular is on whenever the Vegas bit is clear, even with scoring off.
 			toggleRegular.isOn = (currentScoringFlags & ScoringFlags.IsVegas) == 0;
-			toggleVegas.isOn = (((int)currentScoringFlags & 2) > 0);
-			toggleVegasCumulative.isOn = (((int)currentScoringFlags & 4) > 0);
+			toggleVegas.isOn = (((int)currentScoringFlags & (int)ScoringFlags.IsVegas) > 0);
+			toggleVegasCumulative.isOn = (((int)currentScoringFlags & (int)ScoringFlags.IsVegasCumulative) > 0);
 		});
 
 		SingletonMonoBehaviour<ApplicationRoot>.instance.eventSkinChanged += OnSkinChanged;
