@@ -15,7 +15,7 @@ public class ApplicationRoot : SingletonMonoBehaviour<ApplicationRoot>
 
 	public const string BANNER_PLAY_MENU = "BANNER_PLAY_MENU";
 
-	public const string BANNER_SETTIGNS = "BANNER_SETTIGNS";
+	public const string BANNER_SETTINGS = "BANNER_SETTIGNS";
 
 	private const string HapticBundleSettingsKey = "haptic_enabled";
 	private const string SHARING_TEXT = "Try Best Solitaire!";
