@@ -9,10 +9,10 @@ public static class Haptic
     /// <summary>
     /// If haptics are turned off in the profile, this returns before doing anything else.
     /// </summary>
-    public static void Play(bool type = true)
+    public static void Play(bool isLight = true)
     {
         if(!PlayerProfile.instance.HapticEnabled)
             return;
-        giveHapticFeedback(type);
+        giveHapticFeedback(isLight);
     }
 }
