@@ -42,28 +42,28 @@ public static class Timer
 
         foreach (var part in parts)
         {
-            string[] keyValuePairs = part.Split(new char[] { '=' }, System.StringSplitOptions.RemoveEmptyEntries);
+            string[] keyValue = part.Split(new char[] { '=' }, System.StringSplitOptions.RemoveEmptyEntries);
 
             // A pair with no '=' or with an empty value is skipped, so the default for that key
             // remains.
-            if (keyValuePairs.Length != 2)
+            if (keyValue.Length != 2)
             {
                 continue;
             }
-            switch (keyValuePairs[0])
+            switch (keyValue[0])
             {
                 case "loop":
                     // int.Parse throws on a value that is not a number, and the timer is then
                     // never started.
-                    dataLoop = int.Parse(keyValuePairs[1]);
+                    dataLoop = int.Parse(keyValue[1]);
                     break;
                 
                 case "time":
-                    dataTime = int.Parse(keyValuePairs[1]);
+                    dataTime = int.Parse(keyValue[1]);
                     break;
 
                 case "signal":
-                    dataSignal = keyValuePairs[1];
+                    dataSignal = keyValue[1];
                     break;
             }
         }
