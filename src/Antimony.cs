@@ -71,9 +71,9 @@ public static class Antimony
         SetProfile(profileName);
     }
 
-    public static void AddDataGetter(string key, GetValueI valueI)
+    public static void AddDataGetter(string key, GetValueI getValue)
     {
-        dataDictionary.Add(key, valueI);
+        dataDictionary.Add(key, getValue);
     }
     
     public static string FillConditionsString(string conditionsString)
@@ -95,21 +95,18 @@ public static class Antimony
             return;
         }
 
-        var openActions = currentProfile.actions;
-
-        foreach (var action in openActions)
+        foreach (var action in currentProfile.actions)
         {
-            var containers = action.strategies;
-            foreach (var container in containers)
+            foreach (var strategy in action.strategies)
             {
-                if (container.entanceSignal != signal)
+                if (strategy.entanceSignal != signal)
                 {
                     continue;
                 }
 
-                if (container.CanAppear())
+                if (strategy.CanAppear())
                 {
-                    container.IncrementAppearance();
+                    strategy.IncrementAppearance();
                     sendSignal(action.signalSucces);
                 }
                 else
