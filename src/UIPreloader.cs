@@ -25,7 +25,7 @@ public class UIPreloader : MonoBehaviour
         
         try
         {
-            var expression = GameDevWare.Dynamic.Expressions.CSharp.CSharpExpression.Evaluate<bool>("1==0&&1>=0&&0<=1||1>0&&0<1||true!=false||false==false");
+            GameDevWare.Dynamic.Expressions.CSharp.CSharpExpression.Evaluate<bool>("1==0&&1>=0&&0<=1||1>0&&0<1||true!=false||false==false");
         }
         catch
         {
